@@ -1,0 +1,6 @@
+using System;
+
+namespace GalaxyMerge.Configs {
+    [Serializable]
+    public class EnemyProjectileConfig : Config { }
+}

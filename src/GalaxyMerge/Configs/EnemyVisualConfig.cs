@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+namespace GalaxyMerge.Configs {
+    [Serializable]
+    public class EnemyVisualConfig : Config {
+        public GameObject prefab;
+    }
+}

@@ -1,0 +1,7 @@
+using GalaxyMerge.Model;
+using System;
+
+namespace GalaxyMerge.Configs {
+    [Serializable]
+    public class FirePatternConfig : Config { }
+}

@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+namespace GalaxyMerge.Configs {
+    [Serializable]
+    public class ProjectileConfig : Config { }
+}
