@@ -4,7 +4,7 @@ using GalaxyMerge.Behaviours;
 using GalaxyMerge.Controllers;
 using GalaxyMerge.Model;
 using GalaxyMerge.Profile;
-using GalaxyMerge.Profile.TotalGoldData;
+using static GalaxyMerge.Profile.TotalGoldData;
 using GalaxyMerge.Utils;
 using TMPro;
 using UnityEngine;

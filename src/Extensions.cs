@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Numerics;
+using BigInteger = System.Numerics.BigInteger;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using System.Numerics;
 using GalaxyMerge.Managers;
 using GalaxyMerge.Utils;
-using Swift;
 using Swift.Purchaser;
 using UnityEngine;
 using UnityEngine.Purchasing;

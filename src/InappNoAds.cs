@@ -1,8 +1,7 @@
 using GalaxyMerge.Controllers;
 using GalaxyMerge.Profile;
-using GalaxyMerge.Profile.AdsData;
+using static GalaxyMerge.Profile.AdsData;
 using GalaxyMerge.Utils;
-using Swift;
 using Swift.Purchaser;
 using UnityEngine;
 using UnityEngine.Purchasing;

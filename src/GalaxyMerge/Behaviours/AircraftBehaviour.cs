@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using BigInteger = System.Numerics.BigInteger;
-using DG.Tweening;
 using GalaxyMerge.Configs;
 using GalaxyMerge.Controllers;
 using GalaxyMerge.Managers;

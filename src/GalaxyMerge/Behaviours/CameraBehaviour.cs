@@ -1,5 +1,4 @@
 using System.Collections;
-using DG.Tweening;
 using GalaxyMerge.Utils;
 using GalaxyMerge.Visuals;
 using UnityEngine;

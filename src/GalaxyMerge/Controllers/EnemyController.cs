@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using GalaxyMerge.Behaviours;
 using GalaxyMerge.Configs;
 using GalaxyMerge.Profile;
-using GalaxyMerge.Profile.WaveData;
+using static GalaxyMerge.Profile.WaveData;
 using GalaxyMerge.Utils;
 using SwiftGoogleSheetParser;
 using UnityEngine;
@@ -41,7 +41,7 @@ namespace GalaxyMerge.Controllers
             _activeEnemies.Clear();
             
             Debug.Log("PREPARE");
-            currentStage = ProfileNode<WaveDataContainer, Profile.WaveData.WaveData>.Data.CurrentStage;
+            currentStage = ProfileNode<WaveDataContainer, Profile.WaveData>.Data.CurrentStage;
         }
 
         public override List<EnemyConfig> GetConfigs()
@@ -59,8 +59,8 @@ namespace GalaxyMerge.Controllers
                 currentStage = 0;
             }
             Debug.Log(currentStage);
-            ProfileNode<WaveDataContainer, Profile.WaveData.WaveData>.Data.CurrentStage = currentStage;
-            ProfileNode<WaveDataContainer, Profile.WaveData.WaveData>.Save();
+            ProfileNode<WaveDataContainer, Profile.WaveData>.Data.CurrentStage = currentStage;
+            ProfileNode<WaveDataContainer, Profile.WaveData>.Save();
         }
         
         public void SpawnEnemy(EnemySpawn spawn)

@@ -6,8 +6,6 @@ using GalaxyMerge.Behaviours;
 using GalaxyMerge.Configs;
 using GalaxyMerge.Managers;
 using GalaxyMerge.Profile;
-using GalaxyMerge.SevenZip;
-using GalaxyMerge.SmartFramework;
 using GalaxyMerge.UI;
 using GalaxyMerge.Utils;
 using GalaxyMerge.View;
@@ -111,10 +109,10 @@ namespace GalaxyMerge.Controllers
         public void Init()
         {
             // A completed tutorial is pinned to step 100 and saved.
-            if (TutorialData.TutorialDataContainer.Data.Completed)
+            if (TutorialData.Data.Completed)
             {
-                TutorialData.TutorialDataContainer.Data.Step = 100;
-                TutorialData.TutorialDataContainer.Save();
+                TutorialData.Data.Step = 100;
+                TutorialData.Save();
             }
             
             Application.targetFrameRate = 60;
@@ -146,8 +144,8 @@ namespace GalaxyMerge.Controllers
             // Pro builds disable ads in the saved ad data, so the setting persists.
             if (GlobalConfigManager.Main.ProVersion)
             {
-                AdsData.AdsDataContainer.Data.adsDisabled = true;
-                AdsData.AdsDataContainer.Save();
+                AdsData.Data.adsDisabled = true;
+                AdsData.Save();
             }
         }
 
@@ -177,7 +175,7 @@ namespace GalaxyMerge.Controllers
         private void CalculateOfflineEarnings()
         {
             // If the saved session time does not parse, no offline earnings are computed at all.
-            if (DateTime.TryParse(ShopData.ShopDataContainer.Data.LastSessionTime, out var lastSessionDateTime))
+            if (DateTime.TryParse(ShopData.Data.LastSessionTime, out var lastSessionDateTime))
             {
                 var elapsed = DateTime.Now - lastSessionDateTime;
 
@@ -204,7 +202,7 @@ namespace GalaxyMerge.Controllers
                     var totalDamage = new BigInteger();
                     var totalDamageMaximum = new BigInteger();
                 
-                    foreach (var state in AircraftDataContainer.Data.AircraftStates)
+                    foreach (var state in AircraftData.Data.AircraftStates)
                     {
                         if (state.IsFighting)
                         {
@@ -322,9 +320,9 @@ namespace GalaxyMerge.Controllers
                 NotificationController.Instance.SetAllNotifications();
             }
             
-            TotalGoldData.TotalGoldDataContainer.Save();
-            BoosterData.BoosterDataContainer.Save();
-            ShopData.ShopDataContainer.Save();
+            TotalGoldData.Save();
+            BoosterData.Save();
+            ShopData.Save();
             
             SaveProfile();
         }
@@ -339,9 +337,9 @@ namespace GalaxyMerge.Controllers
             SaveProfile();
 
             // The quit step is reported only while the tutorial is unfinished.
-            if (!TutorialData.TutorialDataContainer.Data.Completed)
+            if (!TutorialData.Data.Completed)
             {
-                AnalyticsManager.Instance.SendEventTutorialStepLeftGame(TutorialData.TutorialDataContainer.Data.Step);
+                AnalyticsManager.Instance.SendEventTutorialStepLeftGame(TutorialData.Data.Step);
             }
         }
 

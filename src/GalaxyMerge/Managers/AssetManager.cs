@@ -23,7 +23,7 @@ namespace GalaxyMerge.Managers
 
             return loader;
         }
-        public static void LoadConfigsAndAssets(System.Action onLoadCompleted, bool loadConfigs)
+        public static void LoadConfigsAndAssets(System.Action onLoadCompleted, bool loadConfigs = false)
         {
             // Cleared on each call, so a reload starts from an empty name table.
             _loaders.Clear();

@@ -2,7 +2,6 @@ using System;
 using GalaxyMerge.Controllers;
 using GalaxyMerge.Profile;
 using GalaxyMerge.Utils;
-using GalaxyMerge.Views;
 using UnityEngine;
 
 namespace GalaxyMerge.Managers

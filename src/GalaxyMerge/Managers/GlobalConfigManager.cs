@@ -8,8 +8,6 @@ namespace GalaxyMerge.Managers
     [CreateAssetMenu(menuName = "Configs/GlobalConfigManager", fileName = "GlobalConfigManager")]
     public class GlobalConfigManager : SheetSingleton<GlobalConfig, GlobalConfigManager>
     {
-        public bool UseLocalData = false;
-
         protected override ICustomStringParser[] GetCustomParsers()
         {
             return CustomParsers.Parsers;

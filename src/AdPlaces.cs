@@ -1,0 +1,8 @@
+// Where an ad is shown; the name is the analytics label and the ad placement.
+public enum AdPlaces {
+    Menu_Rewarded,
+    Interstitial,
+    FreePlaneUpgrade,
+    DamageBooster,
+    Timewarp
+}

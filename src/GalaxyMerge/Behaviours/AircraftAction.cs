@@ -1,0 +1,12 @@
+namespace GalaxyMerge.Behaviours
+{
+    public enum AircraftAction
+    {
+        IsInSlot,
+        IsInBox,
+        Appearing,
+        IsFighting,
+        IsOffScreen,
+        IsManuallyControlled
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace GalaxyMerge.Behaviours
+{
+    public class EnemySlot : MonoBehaviour
+    {
+        public EnemyBehaviour Enemy;
+    }
+}

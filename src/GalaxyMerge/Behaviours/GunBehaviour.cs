@@ -1,0 +1,63 @@
+using GalaxyMerge.Configs;
+using GalaxyMerge.Controllers;
+using GalaxyMerge.Managers;
+using GalaxyMerge.Utils;
+using UnityEngine;
+
+namespace GalaxyMerge.Behaviours
+{
+    public class GunBehaviour : MonoBehaviour
+    {
+        public bool Primary = true;
+        public float WeaponCoef = 1f;
+
+        // Id of the ProjectileConfig this gun fires; empty fires the first configured projectile.
+        [SerializeField] private string _projectileId;
+
+        private ProjectileConfig _projectile;
+        private GunStats _stats;
+        private float _timer;
+
+        public void Init()
+        {
+            var projectiles = ProjectileConfigManager.Instance;
+            _projectile = string.IsNullOrEmpty(_projectileId) ? projectiles.Items[0] : projectiles.GetById(_projectileId);
+        }
+
+        // The owner reuses one GunStats instance for all its guns, so the values are copied.
+        public void SetUp(GunStats stats, AircraftBehaviour owner)
+        {
+            _stats = stats.Copy();
+        }
+
+        // FireRate is the delay between shots; manual flight shortens it by FireRateMultiplier.
+        public void Process(bool manual = false)
+        {
+            _timer += Time.deltaTime;
+            var delay = manual ? _stats.FireRate / ManualFlightConfigManager.Main.FireRateMultiplier : _stats.FireRate;
+            if (_timer < delay) return;
+
+            _timer = 0f;
+            Fire();
+        }
+
+        private void Fire()
+        {
+            var global = GlobalConfigManager.Main;
+            var damage = _stats.Damage.MultiplyByFloat(_stats.ImpactCoef);
+            var crit = Random.value < Mathf.Min(_stats.CritChance, global.MaxCritChanceValue);
+            if (crit)
+            {
+                damage = damage.MultiplyByFloat(Mathf.Min(_stats.CritAmount, global.MaxCritAmountValue));
+            }
+
+            if (damage <= 0)
+            {
+                damage = 1;
+            }
+
+            SingletonBehaviour<ProjectileController>.Instance.PickProjectile(_projectile)
+                .Launch(transform.position, new Vector2(0f, 1f), _stats.ProjectileSpeed, damage, crit);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace GalaxyMerge.Configs
+{
+    public enum BoosterType
+    {
+        AircraftGoldDiscount,
+        Damage,
+        FireRate,
+        CritChance,
+        CritAmount
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalaxyMerge.Configs
+{
+    public enum InappType
+    {
+        Consumable,
+        NoAds,
+        SpecialOffer0
+    }
+}

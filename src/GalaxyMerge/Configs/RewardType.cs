@@ -1,0 +1,10 @@
+namespace GalaxyMerge.Configs
+{
+    public enum RewardType
+    {
+        Booster,
+        Box,
+        Gems,
+        Credits
+    }
+}

@@ -1,0 +1,11 @@
+namespace GalaxyMerge.Configs
+{
+    public enum UpgradeType
+    {
+        AircraftGoldDiscount,
+        Damage,
+        FireRate,
+        CritChance,
+        CritAmount
+    }
+}

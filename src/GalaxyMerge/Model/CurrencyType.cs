@@ -1,0 +1,8 @@
+namespace GalaxyMerge.Model
+{
+    public enum CurrencyType
+    {
+        Gold,
+        Gems
+    }
+}

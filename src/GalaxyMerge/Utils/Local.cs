@@ -1,0 +1,12 @@
+namespace GalaxyMerge.Utils
+{
+    // Localisation: keys are the English texts, and English is the only language shipped, so a
+    // key is its own translation.
+    public static class Local
+    {
+        public static string Translate(string key)
+        {
+            return key;
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using GalaxyMerge.Behaviours;
+using GalaxyMerge.Configs;
+using GalaxyMerge.Controllers;
+using GalaxyMerge.Profile;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GalaxyMerge.View.UI
+{
+    // Upgrade card: level out of MaxLevel, the bonus it gives now and after the next purchase.
+    public class UpgradeShopItem : ShopItem<UpgradeConfig>
+    {
+        [SerializeField] private Image _icon;
+        [SerializeField] private TMP_Text _nameText;
+        [SerializeField] private TMP_Text _levelText;
+        [SerializeField] private TMP_Text _currentMultiplierText;
+        [SerializeField] private TMP_Text _nextMultiplierText;
+
+        public override void SetUp(UpgradeConfig config)
+        {
+            base.SetUp(config);
+
+            // A saved level of -1 means never bought, so the shown level is one higher.
+            int level = UpgradeData.GetUpgradeData(config).Level + 1;
+            _icon.sprite = config.Icon;
+            _nameText.text = config.Name;
+            _levelText.text = "Lv " + level + "/" + config.MaxLevel;
+            _currentMultiplierText.text = FormatMultiplier(UpgradeData.GetCurrentMultiplier(config));
+            _nextMultiplierText.text = level < config.MaxLevel ? FormatMultiplier(UpgradeData.GetNextLevelMultiplier(config)) : "MAX";
+        }
+
+        protected override void OnItemPurchaseSuccess(PurchaseMethod<UpgradeConfig> purchaseMethod)
+        {
+            UpgradeData.Upgrade(Item);
+            int level = UpgradeData.GetUpgradeData(Item).Level + 1;
+            Debug.Log($"Upgrade bought: {Item.Name} level {level}, multiplier {UpgradeData.GetCurrentMultiplier(Item)}");
+            AnalyticsManager.Instance.SendEventBuyUpgrade(Item.Name, level);
+
+            // Fighters take the new stats now; the others get them when they start to fight.
+            foreach (AircraftBehaviour aircraft in AircraftController.Instance.Aircrafts)
+            {
+                if (aircraft.CurrentAction == AircraftAction.IsFighting)
+                {
+                    aircraft.SetConfig(aircraft.Config);
+                }
+            }
+
+            Window.Get<UpgradesWindow>().UpdateUpgradeItems();
+        }
+
+        private static string FormatMultiplier(float multiplier)
+        {
+            return "+" + (multiplier * 100f).ToString("0.#") + "%";
+        }
+    }
+}

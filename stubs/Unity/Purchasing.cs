@@ -1,0 +1,50 @@
+// Stand-in for Unity IAP (not available here): the product records the billing stand-in hands to the game
+namespace UnityEngine.Purchasing
+{
+    public enum ProductType
+    {
+        Consumable,
+        NonConsumable,
+        Subscription
+    }
+
+    public class ProductDefinition
+    {
+        public ProductDefinition(string id, ProductType type)
+        {
+            this.id = id;
+            this.type = type;
+        }
+
+        public string id { get; }
+        public ProductType type { get; }
+    }
+
+    public class ProductMetadata
+    {
+        public ProductMetadata(string priceString, string currencyCode, decimal price)
+        {
+            localizedPriceString = priceString;
+            isoCurrencyCode = currencyCode;
+            localizedPrice = price;
+        }
+
+        public string localizedPriceString { get; }
+        public string isoCurrencyCode { get; }
+        public decimal localizedPrice { get; }
+    }
+
+    public class Product
+    {
+        public Product(ProductDefinition definition, ProductMetadata metadata, string transactionID)
+        {
+            this.definition = definition;
+            this.metadata = metadata;
+            this.transactionID = transactionID;
+        }
+
+        public ProductDefinition definition { get; }
+        public ProductMetadata metadata { get; }
+        public string transactionID { get; }
+    }
+}

@@ -1,0 +1,210 @@
+// Stand-in for the Unity engine (not available here): Transform hierarchy in 2D (rotation only about z)
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        [NonSerialized] private Transform _parent;
+        [NonSerialized] internal List<Transform> _children = new List<Transform>();
+        private Vector3 _localPosition;
+        private Vector3 _localScale = Vector3.one;
+        private Vector3 _localEulerAngles;
+
+        public Transform parent
+        {
+            get => _parent;
+            set => SetParent(value);
+        }
+
+        public Transform root => _parent is null ? this : _parent.root;
+        public int childCount => _children.Count;
+        public Transform GetChild(int index) => _children[index];
+        public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
+
+        public Vector3 localPosition
+        {
+            get => _localPosition;
+            set => _localPosition = value;
+        }
+
+        public Vector3 position
+        {
+            get => _parent is null ? _localPosition : _parent.TransformPoint(_localPosition);
+            set => _localPosition = _parent is null ? value : _parent.InverseTransformPoint(value);
+        }
+
+        public Vector3 localScale
+        {
+            get => _localScale;
+            set => _localScale = value;
+        }
+
+        public Vector3 lossyScale => _parent is null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
+
+        public Vector3 localEulerAngles
+        {
+            get => _localEulerAngles;
+            set => _localEulerAngles = value;
+        }
+
+        public Vector3 eulerAngles
+        {
+            get => _parent is null ? _localEulerAngles : _parent.eulerAngles + _localEulerAngles;
+            set => _localEulerAngles = _parent is null ? value : value - _parent.eulerAngles;
+        }
+
+        public Quaternion localRotation
+        {
+            get => Quaternion.Euler(_localEulerAngles);
+            set => _localEulerAngles = value.eulerAngles;
+        }
+
+        public Quaternion rotation
+        {
+            get => Quaternion.Euler(eulerAngles);
+            set => eulerAngles = value.eulerAngles;
+        }
+
+        public void Rotate(Vector3 eulers) => _localEulerAngles += eulers;
+
+        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
+
+        public Vector3 TransformPoint(Vector3 point) => position + rotation * Vector3.Scale(lossyScale, point);
+
+        public Vector3 InverseTransformPoint(Vector3 point)
+        {
+            var local = Quaternion.Euler(-eulerAngles) * (point - position);
+            var scale = lossyScale;
+            return new Vector3(Divide(local.x, scale.x), Divide(local.y, scale.y), Divide(local.z, scale.z));
+        }
+
+        private static float Divide(float value, float by) => by == 0f ? 0f : value / by;
+
+        public void SetParent(Transform parent) => SetParent(parent, true);
+
+        public void SetParent(Transform parent, bool worldPositionStays)
+        {
+            SetParentInternal(parent, worldPositionStays);
+            EngineHost.Refresh(gameObject);
+        }
+
+        internal void SetParentInternal(Transform parent, bool worldPositionStays)
+        {
+            if (ReferenceEquals(parent, _parent) || (!(parent is null) && parent.IsChildOf(this)))
+            {
+                return;
+            }
+
+            var worldPosition = position;
+            var worldScale = lossyScale;
+            var worldEuler = eulerAngles;
+            _parent?._children.Remove(this);
+            _parent = parent;
+            _parent?._children.Add(this);
+            if (worldPositionStays)
+            {
+                position = worldPosition;
+                eulerAngles = worldEuler;
+                var parentScale = _parent is null ? Vector3.one : _parent.lossyScale;
+                _localScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y),
+                    Divide(worldScale.z, parentScale.z));
+            }
+        }
+
+        public bool IsChildOf(Transform parent)
+        {
+            for (var t = this; !(t is null); t = t._parent)
+            {
+                if (ReferenceEquals(t, parent))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        public Transform Find(string path)
+        {
+            var current = this;
+            foreach (var part in path.Split('/'))
+            {
+                current = current?._children.FirstOrDefault(c => c.name == part);
+            }
+
+            return current;
+        }
+
+        public int GetSiblingIndex() => _parent is null ? 0 : _parent._children.IndexOf(this);
+
+        public void SetSiblingIndex(int index)
+        {
+            if (_parent is null)
+            {
+                return;
+            }
+
+            _parent._children.Remove(this);
+            _parent._children.Insert(Math.Min(Math.Max(index, 0), _parent._children.Count), this);
+        }
+
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+
+        // Adding a RectTransform to a GameObject replaces its Transform, as in Unity.
+        internal void ReplaceWith(RectTransform rect)
+        {
+            rect._gameObject = gameObject;
+            rect._localPosition = _localPosition;
+            rect._localScale = _localScale;
+            rect._localEulerAngles = _localEulerAngles;
+            rect._parent = _parent;
+            rect._children = _children;
+            foreach (var child in _children)
+            {
+                child._parent = rect;
+            }
+
+            if (!(_parent is null))
+            {
+                _parent._children[_parent._children.IndexOf(this)] = rect;
+            }
+
+            gameObject._components[0] = rect;
+            EngineHost.Unregister(this);
+            EngineHost.Register(rect);
+            _destroyed = true;
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+        private Vector2 _sizeDelta = new Vector2(100, 100);
+        private Vector2 _pivot = new Vector2(0.5f, 0.5f);
+
+        public Vector2 anchoredPosition
+        {
+            get => localPosition;
+            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
+        }
+
+        public Vector2 sizeDelta
+        {
+            get => _sizeDelta;
+            set => _sizeDelta = value;
+        }
+
+        public Vector2 pivot
+        {
+            get => _pivot;
+            set => _pivot = value;
+        }
+
+        public Rect rect => new Rect(-_sizeDelta.x * _pivot.x, -_sizeDelta.y * _pivot.y, _sizeDelta.x, _sizeDelta.y);
+    }
+}
