@@ -9,12 +9,9 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
         LinuxEditor = 16
     }
 
@@ -54,19 +51,9 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.WriteLine(message ?? "Null");
 
-        public static void Log(object message, Object context) => Log(message);
-
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + (message ?? "Null"));
 
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-
         public static void LogError(object message) => Console.WriteLine("Error: " + (message ?? "Null"));
-
-        public static void LogError(object message, Object context) => LogError(message);
-
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 
         public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
     }

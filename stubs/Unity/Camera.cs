@@ -26,7 +26,7 @@ namespace UnityEngine
             {
                 var cameras = EngineHost.Components.OfType<Camera>()
                     .Where(c => c.enabled && !c._destroyed && c.gameObject.activeInHierarchy && c.gameObject.InScene).ToList();
-                return cameras.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? cameras.FirstOrDefault();
+                return cameras.FirstOrDefault(c => c.gameObject.CompareTag("MainCamera")) ?? cameras.FirstOrDefault();
             }
         }
 

@@ -20,7 +20,6 @@ namespace UnityEngine
         private static readonly Dictionary<string, Object> _registered = new Dictionary<string, Object>();
         private static string _resourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
         private static bool _buildingScene;
-        private static float _fixedTime;
 
         public static IReadOnlyList<GameObject> AllObjects => _objects.Where(go => go.InScene).ToList();
         public static bool QuitRequested { get; internal set; }
@@ -83,10 +82,8 @@ namespace UnityEngine
             }
 
             RunStarts();
-            while (_fixedTime + Time.fixedDeltaTime <= Time.time && Time.fixedDeltaTime > 0f)
+            while (Time.BeginFixedStep())
             {
-                _fixedTime += Time.fixedDeltaTime;
-                Time.BeginFixedStep(_fixedTime);
                 SendToRunning("FixedUpdate");
                 Physics2D.Simulate(Time.fixedDeltaTime);
                 Time.EndFixedStep();
@@ -94,10 +91,9 @@ namespace UnityEngine
             }
 
             SendToRunning("Update");
-            RunCoroutines(false);
+            RunCoroutines();
             RunInvokes();
             SendToRunning("LateUpdate");
-            RunCoroutines(true);
             foreach (var entry in _destroyQueue.Where(e => e.time <= Time.time).ToList())
             {
                 _destroyQueue.Remove(entry);
@@ -212,7 +208,7 @@ namespace UnityEngine
 
         private static void Disable(MonoBehaviour mb)
         {
-            StopCoroutines(mb, null);
+            StopCoroutines(mb);
             if (mb._enabledSent)
             {
                 mb._enabledSent = false;
@@ -274,7 +270,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 Disable(mb);
-                CancelInvoke(mb, null);
+                CancelInvoke(mb);
                 if (mb._awoken)
                 {
                     Send(mb, "OnDestroy");
@@ -337,19 +333,19 @@ namespace UnityEngine
             return coroutine;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (var c in _coroutines.Where(c => c.Owner == owner && (routine is null || c.Routine == routine)))
+            foreach (var c in _coroutines.Where(c => ReferenceEquals(c.Owner, owner)))
             {
                 c.Stopped = true;
             }
         }
 
-        private static void RunCoroutines(bool endOfFrame)
+        private static void RunCoroutines()
         {
             foreach (var c in _coroutines.ToList())
             {
-                if (!c.Finished && c.IsReady(endOfFrame))
+                if (!c.Finished && c.IsReady())
                 {
                     Advance(c);
                 }
@@ -406,28 +402,16 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeatRate) =>
-            _invokes.Add(new InvokeCall { Owner = owner, Method = method, Time = Time.time + delay, RepeatRate = repeatRate, Frame = Time.frameCount });
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay) =>
+            _invokes.Add(new InvokeCall { Owner = owner, Method = method, Time = Time.time + delay, Frame = Time.frameCount });
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method) =>
-            _invokes.RemoveAll(i => i.Owner == owner && (method is null || i.Method == method));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            _invokes.Any(i => i.Owner == owner && i.Method == method);
+        internal static void CancelInvoke(MonoBehaviour owner) => _invokes.RemoveAll(i => ReferenceEquals(i.Owner, owner));
 
         private static void RunInvokes()
         {
             foreach (var call in _invokes.Where(i => i.Time <= Time.time && i.Frame < Time.frameCount).OrderBy(i => i.Time).ToList())
             {
-                if (call.RepeatRate > 0f)
-                {
-                    call.Time += call.RepeatRate;
-                }
-                else
-                {
-                    _invokes.Remove(call);
-                }
-
+                _invokes.Remove(call);
                 if (call.Owner)
                 {
                     Send(call.Owner, call.Method);
@@ -440,217 +424,7 @@ namespace UnityEngine
             public MonoBehaviour Owner;
             public string Method;
             public float Time;
-            public float RepeatRate;
             public int Frame;
-        }
-    }
-
-    public static class Time
-    {
-        private static float _time;
-        private static float _deltaTime;
-        private static float _fixedTime;
-        private static bool _inFixedStep;
-
-        public static float time => _inFixedStep ? _fixedTime : _time;
-        public static float deltaTime => _inFixedStep ? fixedDeltaTime : _deltaTime;
-        public static float fixedTime => _fixedTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1f;
-        public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static int frameCount { get; private set; }
-
-        // Simulated, not wall-clock: the host's frames are the only clock here.
-        public static float realtimeSinceStartup => unscaledTime;
-
-        internal static void BeginFrame(float dt)
-        {
-            frameCount++;
-            unscaledDeltaTime = dt;
-            unscaledTime += dt;
-            _deltaTime = dt * timeScale;
-            _time += _deltaTime;
-        }
-
-        internal static void BeginFixedStep(float fixedTimeNow)
-        {
-            _fixedTime = fixedTimeNow;
-            _inFixedStep = true;
-        }
-
-        internal static void EndFixedStep() => _inFixedStep = false;
-    }
-
-    public sealed class Coroutine
-    {
-        internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Routine;
-        internal readonly List<Coroutine> Waiters = new List<Coroutine>();
-        internal bool Done;
-        internal bool Stopped;
-        private object _waitFor;
-        private int _frame;
-        private float _until;
-
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            Owner = owner;
-            Routine = routine;
-        }
-
-        internal bool Finished => Done || Stopped || Owner._destroyed;
-
-        internal void Wait(object instruction)
-        {
-            _waitFor = instruction;
-            _frame = Time.frameCount;
-            if (instruction is WaitForSeconds seconds)
-            {
-                _until = Time.time + seconds.Seconds;
-            }
-            else if (instruction is WaitForSecondsRealtime realtime)
-            {
-                _until = Time.realtimeSinceStartup + realtime.Seconds;
-            }
-        }
-
-        internal bool IsReady(bool endOfFrame)
-        {
-            if (_waitFor is WaitForEndOfFrame)
-            {
-                return endOfFrame;
-            }
-
-            if (endOfFrame || Time.frameCount <= _frame)
-            {
-                return false;
-            }
-
-            switch (_waitFor)
-            {
-                case WaitForSeconds _:
-                    return Time.time >= _until;
-                case WaitForSecondsRealtime _:
-                    return Time.realtimeSinceStartup >= _until;
-                case AsyncOperation operation:
-                    return operation.isDone;
-                case Coroutine child:
-                    return child.Done;
-                default:
-                    return true;
-            }
-        }
-    }
-
-    public sealed class WaitForSeconds
-    {
-        internal readonly float Seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            Seconds = seconds;
-        }
-    }
-
-    public sealed class WaitForSecondsRealtime
-    {
-        internal readonly float Seconds;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            Seconds = time;
-        }
-    }
-
-    public sealed class WaitForEndOfFrame
-    {
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-
-        public void Reset()
-        {
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting => _predicate();
-    }
-
-    // Completes at the host's next frame (scene loads: once allowSceneActivation is true); handlers added
-    // after completion are called at once, as in Unity.
-    public class AsyncOperation
-    {
-        private Action<AsyncOperation> _completed;
-        private readonly Action _onComplete;
-
-        internal AsyncOperation() : this(null)
-        {
-        }
-
-        internal AsyncOperation(Action onComplete)
-        {
-            _onComplete = onComplete;
-            EngineHost.AddOperation(this);
-        }
-
-        public bool isDone { get; private set; }
-        public float progress => isDone ? 1f : 0.9f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone)
-                {
-                    value(this);
-                }
-                else
-                {
-                    _completed += value;
-                }
-            }
-            remove => _completed -= value;
-        }
-
-        internal bool TryComplete()
-        {
-            if (!allowSceneActivation)
-            {
-                return false;
-            }
-
-            isDone = true;
-            _onComplete?.Invoke();
-            _completed?.Invoke(this);
-            return true;
         }
     }
 }

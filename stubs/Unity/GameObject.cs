@@ -44,9 +44,6 @@ namespace UnityEngine
 
         internal bool InScene => !_destroyed && !transform.root.gameObject._isPrefab;
 
-        public static GameObject Find(string name) =>
-            EngineHost.AllObjects.FirstOrDefault(go => go.name == name && go.activeInHierarchy);
-
         public void SetActive(bool value)
         {
             if (_activeSelf == value)
@@ -145,6 +142,7 @@ namespace UnityEngine
         }
 
         public bool CompareTag(string tag) => _gameObject.CompareTag(tag);
+
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
@@ -172,8 +170,6 @@ namespace UnityEngine
                 EngineHost.Refresh(_gameObject, this);
             }
         }
-
-        public bool isActiveAndEnabled => _enabled && _gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -199,19 +195,10 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator routine) => EngineHost.StopCoroutines(this, routine);
+        public void StopAllCoroutines() => EngineHost.StopCoroutines(this);
 
-        public void StopAllCoroutines() => EngineHost.StopCoroutines(this, null);
+        public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time);
 
-        public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time, -1f);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            EngineHost.AddInvoke(this, methodName, time, repeatRate);
-
-        public void CancelInvoke() => EngineHost.CancelInvoke(this, null);
-
-        public void CancelInvoke(string methodName) => EngineHost.CancelInvoke(this, methodName);
-
-        public bool IsInvoking(string methodName) => EngineHost.IsInvoking(this, methodName);
+        public void CancelInvoke() => EngineHost.CancelInvoke(this);
     }
 }

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -51,30 +52,12 @@ namespace UnityEngine
 
         public int GetInstanceID() => _instanceId;
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Cloner.Clone(original, parent, worldPositionStays, null);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            Instantiate(original, position, rotation, null);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            var clone = (T)Cloner.Clone(original, parent, true, position);
-            if (clone is GameObject go)
-            {
-                go.transform.rotation = rotation;
-            }
-            else if (clone is Component c)
-            {
-                c.transform.rotation = rotation;
-            }
-
-            return clone;
-        }
+            (T)Cloner.Clone(original, parent, worldPositionStays);
 
         public static void Destroy(Object obj) => EngineHost.QueueDestroy(obj, 0f);
 
@@ -82,19 +65,12 @@ namespace UnityEngine
 
         public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
 
-        // There is one scene and nothing unloads it, so every object already survives.
-        public static void DontDestroyOnLoad(Object target)
-        {
-        }
-
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
 
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object =>
             FindObjectsOfType(typeof(T), includeInactive).Cast<T>().ToArray();
-
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type, false).FirstOrDefault();
 
         public static Object[] FindObjectsOfType(Type type, bool includeInactive = false)
         {
@@ -175,7 +151,7 @@ namespace UnityEngine
         private static readonly Assembly EngineAssembly = typeof(Object).Assembly;
         private static readonly Dictionary<Type, FieldInfo[]> FieldCache = new Dictionary<Type, FieldInfo[]>();
 
-        public static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position)
+        public static Object Clone(Object original, Transform parent, bool worldPositionStays)
         {
             var map = new Dictionary<Object, Object>();
             if (original is ScriptableObject so)
@@ -204,9 +180,9 @@ namespace UnityEngine
                 root.transform.SetParentInternal(parent, worldPositionStays);
             }
 
-            if (position.HasValue || parent is null || worldPositionStays)
+            if (parent is null || worldPositionStays)
             {
-                root.transform.position = position ?? source.transform.position;
+                root.transform.position = source.transform.position;
             }
 
             EngineHost.Refresh(root);
@@ -223,7 +199,7 @@ namespace UnityEngine
             map[source.transform] = clone.transform;
             foreach (var component in source._components.Skip(1))
             {
-                var copy = (Component)Activator.CreateInstance(component.GetType(), true);
+                var copy = (Component)New(component.GetType());
                 clone.Attach(copy);
                 map[component] = copy;
             }
@@ -321,9 +297,15 @@ namespace UnityEngine
                 return value;
             }
 
-            var copy = type.IsValueType ? value : Activator.CreateInstance(type, true);
+            var copy = type.IsValueType ? value : New(type);
             CopyFields(value, copy, map);
             return copy;
         }
+
+        // Like Unity's serializer, a class without a parameterless constructor is made without one.
+        private static object New(Type type) =>
+            type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) is null
+                ? RuntimeHelpers.GetUninitializedObject(type)
+                : Activator.CreateInstance(type, true);
     }
 }

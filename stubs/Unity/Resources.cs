@@ -93,8 +93,6 @@ namespace UnityEngine
             return found.Where(systemTypeInstance.IsInstanceOfType).ToArray();
         }
 
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-
         private static Object LoadFile(string file)
         {
             file = Path.GetFullPath(file);
@@ -226,16 +224,10 @@ namespace UnityEngine
 
         public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
 
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
-
         public Object LoadAsset(string name, Type type) =>
             _files.Keys.Where(k => string.Equals(Path.GetFileNameWithoutExtension(k), name, StringComparison.OrdinalIgnoreCase) ||
                                    string.Equals(k, name, StringComparison.OrdinalIgnoreCase))
                 .Select(Get).FirstOrDefault(type.IsInstanceOfType);
-
-        public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets().OfType<T>().ToArray();
-
-        public Object[] LoadAllAssets() => _files.Keys.Select(Get).Where(a => !(a is null)).ToArray();
 
         public void Unload(bool unloadAllLoadedObjects)
         {

@@ -57,32 +57,25 @@ namespace UnityEngine
             set => _localEulerAngles = _parent is null ? value : value - _parent.eulerAngles;
         }
 
-        public Quaternion localRotation
-        {
-            get => Quaternion.Euler(_localEulerAngles);
-            set => _localEulerAngles = value.eulerAngles;
-        }
-
-        public Quaternion rotation
-        {
-            get => Quaternion.Euler(eulerAngles);
-            set => eulerAngles = value.eulerAngles;
-        }
-
         public void Rotate(Vector3 eulers) => _localEulerAngles += eulers;
 
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
-
-        public Vector3 TransformPoint(Vector3 point) => position + rotation * Vector3.Scale(lossyScale, point);
+        public Vector3 TransformPoint(Vector3 point) => position + RotateZ(Vector3.Scale(lossyScale, point), eulerAngles.z);
 
         public Vector3 InverseTransformPoint(Vector3 point)
         {
-            var local = Quaternion.Euler(-eulerAngles) * (point - position);
+            var local = RotateZ(point - position, -eulerAngles.z);
             var scale = lossyScale;
             return new Vector3(Divide(local.x, scale.x), Divide(local.y, scale.y), Divide(local.z, scale.z));
         }
 
         private static float Divide(float value, float by) => by == 0f ? 0f : value / by;
+
+        private static Vector3 RotateZ(Vector3 v, float degrees)
+        {
+            var cos = Mathf.Cos(degrees * Mathf.Deg2Rad);
+            var sin = Mathf.Sin(degrees * Mathf.Deg2Rad);
+            return new Vector3(v.x * cos - v.y * sin, v.x * sin + v.y * cos, v.z);
+        }
 
         public void SetParent(Transform parent) => SetParent(parent, true);
 
@@ -127,34 +120,6 @@ namespace UnityEngine
 
             return false;
         }
-
-        public Transform Find(string path)
-        {
-            var current = this;
-            foreach (var part in path.Split('/'))
-            {
-                current = current?._children.FirstOrDefault(c => c.name == part);
-            }
-
-            return current;
-        }
-
-        public int GetSiblingIndex() => _parent is null ? 0 : _parent._children.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent is null)
-            {
-                return;
-            }
-
-            _parent._children.Remove(this);
-            _parent._children.Insert(Math.Min(Math.Max(index, 0), _parent._children.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         // Adding a RectTransform to a GameObject replaces its Transform, as in Unity.
         internal void ReplaceWith(RectTransform rect)
