@@ -35,10 +35,11 @@ namespace GalaxyMerge.Utils
                 }
             }
 
+            // Handed out before Init, so Init sees an active object and its children.
             var created = _factory();
-            created.Init();
             _items.Add(created);
             created.PickFromPool();
+            created.Init();
             return created;
         }
 

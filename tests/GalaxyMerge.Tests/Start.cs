@@ -1,0 +1,48 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace GalaxyMerge.Tests
+{
+    // Runs the built start as its own process, as a player would: a command script on standard
+    // input, a save folder of its own; returns all it printed.
+    public static class Start
+    {
+        private static readonly string Dll = Path.Combine(Root(), "example", "bin",
+            new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "GalaxyMerge.Example.dll");
+
+        public static string NewSave()
+        {
+            return Path.Combine(Path.GetTempPath(), "GalaxyMerge.Start." + Guid.NewGuid().ToString("N"));
+        }
+
+        public static string Run(string script, string save = null)
+        {
+            var info = new ProcessStartInfo("dotnet", "\"" + Dll + "\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+            };
+            info.Environment["GALAXYMERGE_SAVE"] = save ?? NewSave();
+            using var process = Process.Start(info);
+            var error = process.StandardError.ReadToEndAsync();
+            process.StandardInput.Write(script.Replace("; ", "\n") + "\n");
+            process.StandardInput.Close();
+            var output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            return output + error.Result;
+        }
+
+        public static string Root()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "GalaxyMerge.sln")))
+            {
+                dir = dir.Parent;
+            }
+            return dir.FullName;
+        }
+    }
+}
