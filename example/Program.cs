@@ -102,7 +102,9 @@ namespace GalaxyMerge.Example
                         Frame();
                         break;
                     case "drag":
-                        Drag(Point(words, 1), Point(words, 3));
+                        var named = !float.TryParse(words[1], NumberStyles.Float, _invariant, out _);
+                        Drag(named ? Find(words[1]) : Point(words, 1), Point(words, named ? 2 : 3),
+                            words.Length > (named ? 4 : 5) ? Number(words[named ? 4 : 5]) : 0.5f);
                         break;
                     case "call":
                         Call(words[1], words[2], words.Skip(3).ToArray());
@@ -112,7 +114,7 @@ namespace GalaxyMerge.Example
                         EngineHost.SendApplicationPause(words[0] == "pause");
                         break;
                     case "quit":
-                        EngineHost.SendApplicationQuit();
+                        Quit();
                         return false;
                     case "screen":
                         PrintScreen();
@@ -130,11 +132,21 @@ namespace GalaxyMerge.Example
             // Application.Quit from the game ends the run as a quitting player would.
             if (EngineHost.QuitRequested)
             {
-                EngineHost.SendApplicationQuit();
+                Quit();
                 return false;
             }
 
             return true;
+        }
+
+        // As Unity on exit: OnApplicationQuit, then the scene is unloaded (every object destroyed).
+        private static void Quit()
+        {
+            EngineHost.SendApplicationQuit();
+            foreach (var root in EngineHost.AllObjects.Where(go => go && go.transform.parent == null))
+            {
+                Object.DestroyImmediate(root);
+            }
         }
 
         private static void Frames(float seconds)
@@ -173,12 +185,17 @@ namespace GalaxyMerge.Example
 
         private static void Pointer(Vector3 world) => Input.SetMousePosition(Camera.main.WorldToScreenPoint(world));
 
-        private static void Drag(Vector3 from, Vector3 to)
+        // Where the screen shows the object (parent/name as `screen` prints it): things that move are picked there.
+        private static Vector3 Find(string name) =>
+            Object.FindObjectsOfType<Transform>().FirstOrDefault(t => Describe(t.gameObject) == name)?.position
+            ?? throw new ArgumentException("nothing shown as " + name);
+
+        private static void Drag(Vector3 from, Vector3 to, float seconds)
         {
             Pointer(from);
             Input.SetMouseButton(0, true);
             Frame();
-            const int steps = 30;
+            var steps = Math.Max(1, (int)Math.Round(seconds / FRAME_TIME));
             for (var i = 1; i <= steps; i++)
             {
                 Pointer(Vector3.Lerp(from, to, i / (float)steps));
@@ -294,7 +311,8 @@ namespace GalaxyMerge.Example
             var sprites = Object.FindObjectsOfType<SpriteRenderer>()
                 .Where(r => r.enabled && r.sprite != null && r.color.a > 0.05f && r.GetComponentInParent<Window>(true) == null && InView(camera, r.transform.position))
                 .ToList();
-            Console.WriteLine("[world]");
+            var eye = camera.transform.position;
+            Console.WriteLine("[world]" + (eye.x == 0f && eye.y == 0f ? "" : $" camera moved to ({eye.x.ToString("0.00", _invariant)}, {eye.y.ToString("0.00", _invariant)})"));
             foreach (var kind in sprites.GroupBy(r => r.sprite.name))
             {
                 if (kind.Count() > 4)

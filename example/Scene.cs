@@ -62,20 +62,16 @@ namespace GalaxyMerge.Example
                 New(type.Name, null, true, type);
             }
 
+            // The game screen's special offer entry: its label shows while the controller's object is active.
+            New<TMPro.TextMeshPro>("specialOfferButton", UnityEngine.Object.FindObjectOfType<SpecialOfferController>().transform,
+                new Vector3(4.5f, 8.5f)).text = "Special offer";
+
             var texts = New<TextDropController>("TextDropController");
             Set(texts, "_velocityRange", new RandomFloat { Min = 1.5f, Max = 3f });
-            Set(texts, "_dragRange", new RandomFloat { Min = 2f, Max = 4f });
+            // Drag is kept per frame; the alpha curve is read at the share of time left (1 = just dropped).
+            Set(texts, "_dragRange", new RandomFloat { Min = 0.9f, Max = 0.95f });
             Set(texts, "_durationRange", new RandomFloat { Min = 0.8f, Max = 1.2f });
-            Set(texts, "_alphaCurve", Curve(0f, 1f, 0.7f, 1f, 1f, 0f));
-
-            var tutorial = New<TutorialController>("TutorialController");
-            var finger = New<SpriteRenderer>("finger", tutorial.transform);
-            finger.sprite = Named<Sprite>("finger");
-            var arrow = New("arrow", tutorial.transform, false, typeof(SpriteRenderer));
-            arrow.GetComponent<SpriteRenderer>().sprite = Named<Sprite>("arrow");
-            Set(tutorial, "_finger", finger.transform);
-            Set(tutorial, "_fingerSprite", finger);
-            Set(tutorial, "_arrow", arrow.transform);
+            Set(texts, "_alphaCurve", Curve(0f, 0f, 0.3f, 1f, 1f, 1f));
 
             var parallax = New<Parallax>("Parallax", null, new Vector3(0f, 0f, 10f));
             Set(parallax, "_layers", new[] { New("stars_far", parallax.transform).transform, New("stars_near", parallax.transform).transform });
@@ -154,6 +150,17 @@ namespace GalaxyMerge.Example
             aircraft.gameObject.AddComponent<MergeController>();
             Set(aircraft, "_prefabs", Enumerable.Range(1, 15).Select(Aircraft).ToList());
             Set(aircraft, "_formation", formation);
+
+            // After the aircraft controller: listeners are prepared in scene order, and a resumed tutorial
+            // step looks for the restored aircraft.
+            var tutorial = New<TutorialController>("TutorialController");
+            var finger = New<SpriteRenderer>("finger", tutorial.transform);
+            finger.sprite = Named<Sprite>("finger");
+            var arrow = New("arrow", tutorial.transform, false, typeof(SpriteRenderer));
+            arrow.GetComponent<SpriteRenderer>().sprite = Named<Sprite>("arrow");
+            Set(tutorial, "_finger", finger.transform);
+            Set(tutorial, "_fingerSprite", finger);
+            Set(tutorial, "_arrow", arrow.transform);
         }
 
         private static void BuildWindows()
@@ -174,12 +181,33 @@ namespace GalaxyMerge.Example
             ShopList<UpgradeShopItem>(upgrades.UpgradeShopWindowPanel, upgrades.UpgradeShopWindowPanel.transform, typeof(UpgradeGoldPurchaseMethod));
 
             var inapps = windows[typeof(InappShopWindowPanel)];
-            ShopList<InappShopItem>(inapps, New<ScrollRect>("scroll", inapps.transform).transform, typeof(InappRealPurchaseMethod));
+            var inappItem = ShopList<InappShopItem>(inapps, New<ScrollRect>("scroll", inapps.transform).transform, typeof(InappRealPurchaseMethod));
+            // The value and profit labels sit in the blocks the card hides; card and buy button show one store price.
+            foreach (var block in new[] { "value", "profit" })
+            {
+                var go = New(block + "Go", inappItem.transform);
+                Set(inappItem, "_" + block + "Go", go);
+                Set(inappItem, "_" + block + "Text", New<TMPro.TextMeshProUGUI>(block + "Text", go.transform));
+            }
+
+            var storePrice = New<TMPro.TextMeshProUGUI>("priceText", inappItem.transform);
+            Set(inappItem, "_priceText", storePrice);
+            Set(inappItem.GetComponentInChildren<InappRealPurchaseMethod>(true), "_priceText", storePrice);
+            var offerBanner = New<TMPro.TextMeshProUGUI>("specialOfferBanner", inapps.transform);
+            offerBanner.text = "Special offer";
+            Set(inapps, "_specialOffer", offerBanner.gameObject);
             Set(inapps, "_containerSizeWithOffer", 1650f);
             New<InfiniteScrollList>("InfiniteScrollList", inapps.transform);
             var timewarps = windows[typeof(TimewarpShopWindowPanel)];
             ShopList<TimewarpShopItem>(timewarps, New<ScrollRect>("scroll", timewarps.transform).transform, typeof(TimewarpGemPurchaseMethod));
-            ShopList<DailyLoginItem>(windows[typeof(DailyLoginWindowPanel)], windows[typeof(DailyLoginWindowPanel)].transform);
+            var daily = ShopList<DailyLoginItem>(windows[typeof(DailyLoginWindowPanel)], windows[typeof(DailyLoginWindowPanel)].transform);
+            // The day marks (claimed, claimable) carry sprites so that the screen shows them.
+            foreach (var mark in new[] { "recievedImage", "availableImage" })
+            {
+                var image = New<Image>(mark, daily.transform);
+                image.sprite = Named<Sprite>(mark.Replace("Image", ""));
+                Set(daily, "_" + mark, image);
+            }
 
             // The rate-us star prefab carries its Star on the first child, as RateUsWindow reads it.
             var rateUs = windows[typeof(RateUsWindow)];

@@ -23,6 +23,9 @@ namespace Swift.Ads
         private static bool _initialized;
         private static Func<bool> _adsDisabled;
 
+        // Each ad shown, with its placement (the game reports it to analytics).
+        public static event Action<AdType, Enum> OnAdShown;
+
         public static void Init(AdmobAdProvider provider, AdsConfig config, Func<bool> adsDisabled)
         {
             _initialized = true;
@@ -45,6 +48,7 @@ namespace Swift.Ads
                 return;
             }
             Console.WriteLine($"[Ads] show {type} at {place}: watched");
+            OnAdShown?.Invoke(type, place);
             onFinished?.Invoke(true);
         }
     }

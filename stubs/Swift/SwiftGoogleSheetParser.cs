@@ -70,28 +70,29 @@ namespace SwiftGoogleSheetParser
         public void StartDownloading(Action<bool> onFinished)
         {
             var baseUrl = Environment.GetEnvironmentVariable(SheetsUrlVariable);
-            if (string.IsNullOrEmpty(baseUrl))
-            {
-                Debug.LogWarning("Sheet " + name + ": " + SheetsUrlVariable + " is not set, download failed");
-                onFinished?.Invoke(false);
-                return;
-            }
-
-            var url = baseUrl.TrimEnd('/') + "/" + name + ".csv";
+            var url = string.IsNullOrEmpty(baseUrl) ? name + ".csv" : baseUrl.TrimEnd('/') + "/" + name + ".csv";
+            var request = string.IsNullOrEmpty(baseUrl)
+                ? Task.FromException<string>(new InvalidOperationException(SheetsUrlVariable + " is not set"))
+                : _http.GetStringAsync(url);
             if (!_runner)
             {
                 _runner = new GameObject("SheetDownloads").AddComponent<SheetDownloadRunner>();
             }
-            _runner.StartCoroutine(WaitForDownload(url, _http.GetStringAsync(url), onFinished));
+            _runner.StartCoroutine(WaitForDownload(url, request, onFinished));
         }
 
-        // Polls the request every frame, so the result is applied and reported on the game's thread.
+        // Polls the request every frame, so the result is applied and reported on the game's thread, never
+        // before the next frame (as a real download).
         private IEnumerator WaitForDownload(string url, Task<string> request, Action<bool> onFinished)
         {
-            while (!request.IsCompleted)
+            // The host runs frames faster than real time: the frame waits for the answer (the client's
+            // timeout bounds it), so a run gives the same result however fast the server is.
+            ((IAsyncResult)request).AsyncWaitHandle.WaitOne();
+            do
             {
                 yield return null;
             }
+            while (!request.IsCompleted);
 
             var success = request.Status == TaskStatus.RanToCompletion;
             if (!success)

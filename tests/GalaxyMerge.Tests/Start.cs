@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -16,7 +17,7 @@ namespace GalaxyMerge.Tests
             return Path.Combine(Path.GetTempPath(), "GalaxyMerge.Start." + Guid.NewGuid().ToString("N"));
         }
 
-        public static string Run(string script, string save = null)
+        public static string Run(string script, string save = null, Dictionary<string, string> env = null)
         {
             var info = new ProcessStartInfo("dotnet", "\"" + Dll + "\"")
             {
@@ -26,6 +27,10 @@ namespace GalaxyMerge.Tests
                 UseShellExecute = false,
             };
             info.Environment["GALAXYMERGE_SAVE"] = save ?? NewSave();
+            foreach (var pair in env ?? new Dictionary<string, string>())
+            {
+                info.Environment[pair.Key] = pair.Value;
+            }
             using var process = Process.Start(info);
             var error = process.StandardError.ReadToEndAsync();
             process.StandardInput.Write(script.Replace("; ", "\n") + "\n");

@@ -27,6 +27,7 @@ namespace GalaxyMerge.Behaviours
         private EnemyVisualBehaviour _visualBehaviour;
         private int _order;
         private float _fireTimer;
+        private bool _flyingAway;
 
         // False once a failed boss starts flying away: it then neither moves, fires nor takes hits.
         public bool IsMoving { get; set; }
@@ -53,6 +54,7 @@ namespace GalaxyMerge.Behaviours
             IsAppearing = true;
             Dead = false;
             _fireTimer = 0f;
+            _flyingAway = false;
         }
 
         // Enemies cleared without being killed still hold their skin.
@@ -149,6 +151,7 @@ namespace GalaxyMerge.Behaviours
             {
                 waves.BossIsDead = true;
                 waves.OnBossDeathAnimStarted();
+                Debug.Log("Boss killed: camera shakes");
                 SingletonBehaviour<CameraBehaviour>.Instance.ShakeCamera(_bossDeathDuration, _bossShakeStrength);
                 StartCoroutine(KillAfter(_bossDeathDuration));
             }
@@ -170,14 +173,19 @@ namespace GalaxyMerge.Behaviours
             ReturnToPool();
         }
 
+        // The wave controller asks every frame once the timer is out: only the first call flies.
         public void PlayFlyingAwayAnim(float duration, Action onComplete)
         {
+            if (_flyingAway) return;
+
+            _flyingAway = true;
             StartCoroutine(FlyAway(duration, onComplete));
         }
 
         // Leaves downwards, the way a boss came in.
         private IEnumerator FlyAway(float duration, Action onComplete)
         {
+            Debug.Log("Boss timer ran out: boss flies away");
             Body.velocity = Vector2.down * (_flyAwayDistance / duration);
             yield return new WaitForSeconds(duration);
             Body.velocity = Vector2.zero;

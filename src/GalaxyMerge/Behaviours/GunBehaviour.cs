@@ -28,6 +28,10 @@ namespace GalaxyMerge.Behaviours
         public void SetUp(GunStats stats, AircraftBehaviour owner)
         {
             _stats = stats.Copy();
+            if (owner.CurrentAction == AircraftAction.IsManuallyControlled)
+            {
+                Debug.Log($"Manual flight: {owner.Config.Id} fires {_stats.Damage.MultiplyByFloat(_stats.ImpactCoef)} a shot");
+            }
         }
 
         // FireRate is the delay between shots; manual flight shortens it by FireRateMultiplier.

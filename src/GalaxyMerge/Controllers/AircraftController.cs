@@ -59,6 +59,10 @@ namespace GalaxyMerge.Controllers
                 {
                     aircraft.SetAction(AircraftAction.Appearing);
                 }
+                else if (!string.IsNullOrEmpty(state.BoxId))
+                {
+                    PutInBox(aircraft, BoxConfigManager.Instance.GetById(state.BoxId));
+                }
             }
         }
 
@@ -71,14 +75,19 @@ namespace GalaxyMerge.Controllers
         {
             for (int i = 0; i < amount && HasFreeSlots(); i++)
             {
-                AircraftBehaviour aircraft = Create(AircraftData.SaveNewAircraft(config, Merger.GetFreeSlot(), false));
+                // A box holds AddedLvl levels more than the given aircraft (none = level 0), by
+                // BonusChance up to BonusRange more.
+                AircraftConfig content = withBox ? AircraftConfigManager.Instance.GetByLevel((config != null ? config.Level : 0) + boxConfig.AddedLvl
+                    + (Random.value < boxConfig.BonusChance ? Random.Range(1, boxConfig.BonusRange + 1) : 0)) : config;
+                if (content == null) return;
+
+                AircraftBehaviour aircraft = Create(AircraftData.SaveNewAircraft(content, Merger.GetFreeSlot(), false));
                 if (withBox)
                 {
-                    aircraft.SetAction(AircraftAction.IsInBox);
-                    aircraft.BoxStartAnim(boxConfig);
+                    PutInBox(aircraft, boxConfig);
                 }
 
-                CheckHighestLevel(config);
+                CheckHighestLevel(content);
             }
         }
 
@@ -126,6 +135,8 @@ namespace GalaxyMerge.Controllers
             {
                 aircraft.State.Slot = aircraft.Slot;
                 aircraft.State.IsFighting = IsFighter(aircraft);
+                // A box still closed comes back closed after a restart.
+                if (!aircraft.BoxIsActive()) aircraft.State.BoxId = null;
             }
 
             AircraftData.Save();
@@ -139,6 +150,13 @@ namespace GalaxyMerge.Controllers
             aircraft.SetAction(AircraftAction.IsInSlot);
             _aircrafts.Add(aircraft);
             return aircraft;
+        }
+
+        private static void PutInBox(AircraftBehaviour aircraft, BoxConfig boxConfig)
+        {
+            aircraft.State.BoxId = boxConfig.Id;
+            aircraft.SetAction(AircraftAction.IsInBox);
+            aircraft.BoxStartAnim(boxConfig);
         }
 
         private void Remove(AircraftBehaviour aircraft)

@@ -75,6 +75,12 @@ namespace GalaxyMerge.Controllers
             }
 
             _secondsSinceSpawn = Mathf.Max(0f, BoosterData.GetSecondsSince(BoosterData.Data.LastSpawnTime));
+            // The damage booster's multiplier reaches the guns only through their stats.
+            DamageBoosterManager.Instance.OnDamageBoosterUpdated += () =>
+            {
+                Debug.Log($"Damage booster: x{DamageBoosterManager.Instance.CurrentMultiplier}");
+                RefreshAircraftStats();
+            };
         }
 
         public void Prepare()
@@ -182,6 +188,9 @@ namespace GalaxyMerge.Controllers
                 if (aircraft.CurrentAction == AircraftAction.IsFighting)
                 {
                     aircraft.SetConfig(aircraft.Config);
+                    AircraftConfig config = aircraft.Config;
+                    Debug.Log($"Fighter stats: {config.Id} DPS {AircraftBehaviour.GetDPS(config.DPS.GetValue())}, shot delay {AircraftBehaviour.GetFireRate(config.FireRate):0.##} s, "
+                              + $"crits {AircraftBehaviour.GetGunStat(config.CritChance, UpgradeType.CritChance, BoosterType.CritChance):0.##} x{AircraftBehaviour.GetGunStat(config.CritAmount, UpgradeType.CritAmount, BoosterType.CritAmount):0.##}");
                 }
             }
         }

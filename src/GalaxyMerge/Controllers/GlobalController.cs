@@ -233,8 +233,8 @@ namespace GalaxyMerge.Controllers
             var totalDamage = new BigInteger();
             
             // The span runs from now to the given time, so only a future time gives a positive
-            // span.
-            var elapsed = calculatedTime - DateTime.Now;
+            // span; whole seconds, so the moment of this call does not shave the result.
+            var elapsed = TimeSpan.FromSeconds(Math.Round((calculatedTime - DateTime.Now).TotalSeconds));
                 
             foreach (var aircraftBehaviour in AircraftController.Instance.ActiveAircrafts)
             {

@@ -52,6 +52,7 @@ namespace GalaxyMerge.Managers
                 config = iosConfig;
             // The callback is checked on each use, so disabling ads later still takes effect.
             Ad.Init(new AdmobAdProvider(), config, () => AdsData.Data.adsDisabled);
+            Ad.OnAdShown += (type, place) => AnalyticsManager.Instance.SendEventPlayAd((AdPlaces)place);
         }
     }
 }

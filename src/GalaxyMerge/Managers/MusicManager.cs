@@ -33,11 +33,13 @@ namespace GalaxyMerge.Managers
 
         public void OnBossBegin()
         {
+            StopAllCoroutines();
             StartCoroutine(TransitToBoss());
         }
         
         public void OnBossEnd()
         {
+            StopAllCoroutines();
             StartCoroutine(TransitFromBoss());
         }
 
@@ -59,8 +61,8 @@ namespace GalaxyMerge.Managers
             _source2.clip = _transitionMusic;
             _source2.Play();
             _source2.volume = 0f;
-            // Forces a full volume start, so a fade already running is overridden. The coroutines
-            // do not cancel each other.
+            // Forces a full volume start; a transition still running was stopped (two would
+            // cancel each other's fades and never end).
             _source1.volume = _maxVolume;
             while (_source1.volume > 0)
             {

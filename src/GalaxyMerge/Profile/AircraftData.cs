@@ -134,6 +134,7 @@ namespace GalaxyMerge.Profile
         public SlotInfo Slot;
         public bool IsFighting;
         public int Order;
+        public string BoxId;
     }
 
     [System.Serializable]

@@ -62,6 +62,7 @@ namespace GalaxyMerge.Tutorial
             IngameAssistLogic.Instance.ActivateAssistLogic(true);
 
             GlobalController.Instance.SaveProfile();
+            UnityEngine.Debug.Log("Tutorial completed");
         }
     }
 }

@@ -36,12 +36,13 @@ namespace GalaxyMerge.Utils
             return float.Parse(value.Trim(), CultureInfo.InvariantCulture);
         }
 
-        // Sheets may be parsed while loading runs, before the loader's own turn: a local loader
-        // is then loaded here first.
+        // Sheets may be parsed before loading registers the loaders (managers and windows read
+        // configs at start) or before the loader's own turn: the loader asset (the one AssetManager
+        // registers) is taken from Resources and a local loader is loaded here first.
         private static T LoadAsset<T>(string loaderName, string assetName) where T : UnityEngine.Object
         {
             if (string.IsNullOrWhiteSpace(assetName)) return null;
-            var loader = AssetManager.GetLoader(loaderName);
+            var loader = Resources.Load<AssetBundleLoader>("AssetLoaders/" + loaderName);
             if (loader == null) return null;
             if (!loader.IsLoaded) loader.Load(() => { });
             return loader.IsLoaded ? loader.LoadAsset<T>(assetName.Trim()) : null;

@@ -68,7 +68,8 @@ namespace GalaxyMerge.View.UI
 
         private DailyLoginItem GetCurrentItem()
         {
-            DailyLoginConfig config = DailyLoginConfigManager.Instance.GetByDay(DailyLoginData.Data.CurrentDay);
+            // Days count from 1; a new profile's CurrentDay 0 is the first row.
+            DailyLoginConfig config = DailyLoginConfigManager.Instance.GetByDay(DailyLoginData.Data.CurrentDay) ?? GetConfigs()[0];
             return _items.Find(item => item.Item == config);
         }
 

@@ -92,7 +92,9 @@ namespace GalaxyMerge.View.UI
             {
                 return;
             }
-            Get<UpgradesWindow>().UpgradeShopWindowPanel.Show();
+            // The panel is a tab of the upgrades window, which opens on the aircraft tab.
+            Show<UpgradesWindow>();
+            Get<UpgradesWindow>().ShowUpgradesShop();
         }
 
         public void OnShowMergerClick()

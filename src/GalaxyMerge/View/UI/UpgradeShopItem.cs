@@ -21,13 +21,14 @@ namespace GalaxyMerge.View.UI
         {
             base.SetUp(config);
 
-            // A saved level of -1 means never bought, so the shown level is one higher.
+            // Saved levels run from -1 (never bought) to MaxLevel, so the shown level is one higher
+            // and its top is MaxLevel + 1.
             int level = UpgradeData.GetUpgradeData(config).Level + 1;
             _icon.sprite = config.Icon;
             _nameText.text = config.Name;
-            _levelText.text = "Lv " + level + "/" + config.MaxLevel;
+            _levelText.text = "Lv " + level + "/" + (config.MaxLevel + 1);
             _currentMultiplierText.text = FormatMultiplier(UpgradeData.GetCurrentMultiplier(config));
-            _nextMultiplierText.text = level < config.MaxLevel ? FormatMultiplier(UpgradeData.GetNextLevelMultiplier(config)) : "MAX";
+            _nextMultiplierText.text = level <= config.MaxLevel ? FormatMultiplier(UpgradeData.GetNextLevelMultiplier(config)) : "MAX";
         }
 
         protected override void OnItemPurchaseSuccess(PurchaseMethod<UpgradeConfig> purchaseMethod)

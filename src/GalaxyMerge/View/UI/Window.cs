@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace GalaxyMerge.View.UI
@@ -58,6 +59,14 @@ namespace GalaxyMerge.View.UI
             IsShown = false;
             OnHide();
             gameObject.SetActive(false);
+            // Back to the game screen alone: it counts as shown again (play input comes back), before
+            // the hidden event so that what pauses on a shown window still resumes on this one hiding.
+            var game = Get<GamePlayWindow>();
+            if (game != null && game != this && game.IsShown && !_windows.Values.Any(w => w.IsShown && w != game))
+            {
+                OnWindowShownGlobal?.Invoke(game);
+            }
+
             OnWindowHiddenGlobal?.Invoke(this);
         }
 
