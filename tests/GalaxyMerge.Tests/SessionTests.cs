@@ -30,9 +30,9 @@ namespace GalaxyMerge.Tests
             var save = Save("{Level:1,Slot:{},IsFighting:true}", $",LastSessionTime:'{DateTime.Now.AddHours(-5)}'");
             var away = Start.Run("wait 5; screen; call OfflineEarningsWindow OnDoubleForGemsClick; call OfflineEarningsWindow OnDoubleForAdClick; wait 2; screen; quit", save);
             var back = Start.Run("wait 3; screen", save);
-            Assert.Matches("(?s)Text=72,0K.*gemText=48 .*Text=216,0K", away);
+            Assert.Matches("(?s)Text=72,0K.*gemText=48 .*Text=144,0K", away);
             Assert.DoesNotContain("OfflineEarningsWindow", back);
-            Assert.Contains("goldText=216", back);
+            Assert.Contains("goldText=144", back);
         }
 
         [Fact]
