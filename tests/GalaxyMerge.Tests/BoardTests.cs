@@ -69,8 +69,8 @@ namespace GalaxyMerge.Tests
 
             Assert.DoesNotContain("Side message", output.Remove(output.IndexOf("> call RateUs")));
             Assert.Contains("Side message: X2", output);
-            // Two fighters of DPS 10, x1.5 manual, x0.5 fire rate (alone: 5).
-            Assert.Contains("Manual flight: aircraft_1 fires 15 a shot", output);
+            // Two fighters of DPS 10, x2 manual, x0.5 fire rate (alone: 5).
+            Assert.Contains("Manual flight: aircraft_1 fires 20 a shot", output);
             Assert.Equal(2, screens[1].Split("aircraft_1/top_down").Length);
             Assert.Equal(3, screens[2].Split("aircraft_1/top_down").Length);
             Assert.DoesNotContain("Exception", output);
