@@ -63,6 +63,10 @@ namespace GalaxyMerge.View.UI
         #region Public
         public void Show(BigInteger amount, BigInteger maxAmount)
         {
+            // Each window may be doubled once, a later one (after a pause) too.
+            _doubled = false;
+            _gemsDoubleButton.gameObject.SetActive(true);
+            _adDoubleButton.gameObject.SetActive(true);
             _gemDoublePriceText.text = SheetSingleton<GlobalConfig, GlobalConfigManager>.Main.OfflineEarningsGemDoublePrice.ToString();
             _gemDoubleMultiplierText.text = "x " + SheetSingleton<GlobalConfig, GlobalConfigManager>.Main.OfflineEarningsGemDoubleMultiplier.ToString();
         
