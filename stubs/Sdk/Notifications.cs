@@ -54,10 +54,5 @@ namespace Unity.Notifications.Android
         {
             Console.WriteLine($"[Notifications] cancelled #{id}");
         }
-
-        public static void CancelAllScheduledNotifications()
-        {
-            Console.WriteLine("[Notifications] cancelled all");
-        }
     }
 }

@@ -39,12 +39,6 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1080;
         public static int height { get; private set; } = 1920;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
     }
 
     public static class Debug
@@ -82,7 +76,6 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Data.Ints.TryGetValue(key, out var v) ? v : defaultValue;
 
-        public static float GetFloat(string key, float defaultValue = 0f) => Data.Floats.TryGetValue(key, out var v) ? v : defaultValue;
 
         public static string GetString(string key, string defaultValue = "") => Data.Strings.TryGetValue(key, out var v) ? v : defaultValue;
 
@@ -93,23 +86,10 @@ namespace UnityEngine
             Save();
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Remove(key);
-            Data.Floats[key] = value;
-            Save();
-        }
-
         public static void SetString(string key, string value)
         {
             Remove(key);
             Data.Strings[key] = value;
-            Save();
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Remove(key);
             Save();
         }
 

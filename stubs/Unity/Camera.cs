@@ -18,7 +18,6 @@ namespace UnityEngine
             set => _aspect = value;
         }
 
-        public void ResetAspect() => _aspect = -1f;
 
         public static Camera main
         {

@@ -31,14 +31,12 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
         public static bool anyKey => _held.Count > 0;
-        public static bool anyKeyDown => _down.Count > 0;
 
         public static bool GetKey(KeyCode key) => _held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => _down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => _up.Contains(key);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
         public static void SetKey(KeyCode key, bool pressed)
         {

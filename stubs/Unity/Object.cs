@@ -50,8 +50,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID() => _instanceId;
-
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);

@@ -26,26 +26,15 @@ namespace UnityEngine
 
         // Not in Unity: what the host shows as the animator's state.
         public string LastState { get; private set; }
-        public string LastTrigger { get; private set; }
 
         public void Play(string stateName)
         {
             LastState = stateName;
         }
 
-        public void SetTrigger(string name)
-        {
-            LastTrigger = name;
-        }
-
         public void SetBool(string name, bool value)
         {
             _bools[name] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            return _bools.TryGetValue(name, out var value) && value;
         }
     }
 
@@ -56,7 +45,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public float volume { get => _volume; set => _volume = Math.Clamp(value, 0f, 1f); }
         public bool isPlaying => _playing && enabled && gameObject.activeInHierarchy;
 
@@ -79,11 +67,6 @@ namespace UnityEngine
         }
 
         public void Stop()
-        {
-            _playing = false;
-        }
-
-        public void Pause()
         {
             _playing = false;
         }
@@ -166,6 +149,5 @@ namespace UnityEngine
 
         public float alpha { get => _alpha; set => _alpha = Math.Clamp(value, 0f, 1f); }
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 }

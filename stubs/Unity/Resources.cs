@@ -270,9 +270,6 @@ namespace UnityEngine
 
         public static object FromJson(string json, Type type) => JsonConvert.DeserializeObject(json, type, Default);
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) =>
-            JsonConvert.PopulateObject(json, objectToOverwrite, Default);
-
         internal static JsonSerializerSettings Settings(Func<string, Type, Object> resolve) => new JsonSerializerSettings
         {
             ContractResolver = FieldResolver.Instance,

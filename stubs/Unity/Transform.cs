@@ -21,7 +21,6 @@ namespace UnityEngine
         }
 
         public Transform root => _parent is null ? this : _parent.root;
-        public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
         public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
 
@@ -44,12 +43,6 @@ namespace UnityEngine
         }
 
         public Vector3 lossyScale => _parent is null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
-
-        public Vector3 localEulerAngles
-        {
-            get => _localEulerAngles;
-            set => _localEulerAngles = value;
-        }
 
         public Vector3 eulerAngles
         {
@@ -152,22 +145,10 @@ namespace UnityEngine
         private Vector2 _sizeDelta = new Vector2(100, 100);
         private Vector2 _pivot = new Vector2(0.5f, 0.5f);
 
-        public Vector2 anchoredPosition
-        {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
-
         public Vector2 sizeDelta
         {
             get => _sizeDelta;
             set => _sizeDelta = value;
-        }
-
-        public Vector2 pivot
-        {
-            get => _pivot;
-            set => _pivot = value;
         }
 
         public Rect rect => new Rect(-_sizeDelta.x * _pivot.x, -_sizeDelta.y * _pivot.y, _sizeDelta.x, _sizeDelta.y);
