@@ -8,6 +8,7 @@ using GalaxyMerge.Utils;
 using GalaxyMerge.View.UI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -206,26 +207,27 @@ namespace GalaxyMerge.Example
             Frame();
         }
 
-        // What a button or slider wired to the handler sends: the method of the live object (Type or Type[n]:
-        // the n-th one, active ones first), with the words converted to its parameters.
+        // What a button or slider wired to the handler sends: a public method (no property setter) of the live object
+        // (Type or Type[n]: the n-th one, active ones first), each parameter given as a number, bool or text (an
+        // object parameter by its index among the live ones); a pointer handler gets the event system's pointer data.
         private static void Call(string typeWord, string methodName, string[] words)
         {
             var bracket = typeWord.IndexOf('[');
             var index = bracket < 0 ? 0 : int.Parse(typeWord.Substring(bracket + 1).TrimEnd(']'), _invariant);
             var type = FindType(bracket < 0 ? typeWord : typeWord.Substring(0, bracket));
             var target = Live(type).ElementAtOrDefault(index);
-            var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .Where(m => m.Name == methodName && m.GetParameters().Length >= words.Length)
-                .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
+            var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .FirstOrDefault(m => m.Name == methodName && !m.Name.StartsWith("set_") && m.GetParameters().All(Sendable)
+                    && m.GetParameters().Count(p => p.ParameterType != typeof(PointerEventData)) == words.Length);
             if (target == null || method == null)
             {
-                Console.WriteLine(target == null ? $"no live {typeWord}" : $"{type.Name} has no method {methodName}");
+                Console.WriteLine(target == null ? $"no live {typeWord}" : $"{type.Name} has no handler {methodName} for {words.Length} value(s)");
                 return;
             }
 
-            var parameters = method.GetParameters();
-            var values = parameters.Select((p, i) => i < words.Length ? Convert(words[i], p.ParameterType)
-                : p.HasDefaultValue ? p.DefaultValue : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray();
+            var given = new Queue<string>(words);
+            var values = method.GetParameters().Select(p => p.ParameterType == typeof(PointerEventData) ? new PointerEventData()
+                : Convert(given.Dequeue(), p.ParameterType)).ToArray();
             try
             {
                 var result = method.Invoke(target, values);
@@ -238,6 +240,12 @@ namespace GalaxyMerge.Example
             {
                 Console.WriteLine("Exception: " + e.InnerException);
             }
+        }
+
+        private static bool Sendable(ParameterInfo parameter)
+        {
+            var type = parameter.ParameterType;
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(PointerEventData) || typeof(Object).IsAssignableFrom(type);
         }
 
         private static Type FindType(string name) =>
@@ -259,8 +267,7 @@ namespace GalaxyMerge.Example
                 return Live(type)[int.Parse(word, _invariant)];
             }
 
-            return type == typeof(System.Numerics.BigInteger) ? System.Numerics.BigInteger.Parse(word, _invariant)
-                : System.Convert.ChangeType(word, type, _invariant);
+            return System.Convert.ChangeType(word, type, _invariant);
         }
 
         private static float Number(string word) => float.Parse(word, _invariant);

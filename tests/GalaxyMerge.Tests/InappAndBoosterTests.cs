@@ -43,8 +43,9 @@ namespace GalaxyMerge.Tests
         [Fact]
         public void InappShop()
         {
-            Run("call GamePlayWindow OnIAPClick; call InappShopItem[0] OnBuyClick; call InappShopItem[3] OnBuyClick; screen", Saved(),
-                "+20%  priceText=$4.99", "specialOfferBanner", "no_ads for $2.99: not paid", "gemText=50 ");
+            Run("call GamePlayWindow OnIAPClick; call InappShopItem[0] OnBuyClick; call InappShopItem[3] OnBuyClick; call SpecialOfferWindow OnPurchaseCompleted; "
+                + "call ShopManager set_Gems 999; screen", Saved(), "+20%  priceText=$4.99", "specialOfferBanner", "no_ads for $2.99: not paid", "gemText=50 ",
+                "has no handler OnPurchaseCompleted", "has no handler set_Gems");
             Paid(() => new[] { "gems_small", "no_ads" }.ToList().ForEach(id => Add<InappRealPurchaseMethod>().Charge(InappConfigManager.Instance.GetById(id), null)));
             Assert.True(ShopManager.Instance.Gems == 100 && AdsData.Data.adsDisabled);
         }

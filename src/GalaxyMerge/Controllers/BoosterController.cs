@@ -64,14 +64,16 @@ namespace GalaxyMerge.Controllers
                 BoosterData.BoosterState state = BoosterData.GetBoosterState(config);
                 if (state == null) continue;
 
-                // A time that does not parse or lies ahead counts as expired.
+                // A time that does not parse, lies ahead or ran out while away counts as expired: it is dropped
+                // before the offline earnings use the boosters.
                 float seconds = BoosterData.GetSecondsSince(state.ActivationTime);
-                _activeBoosters.Add(new Booster
+                if (seconds < 0f || seconds >= config.Duration)
                 {
-                    Config = config,
-                    ActivationTime = DateTime.Now.AddSeconds(-Mathf.Max(seconds, 0f)),
-                    SecondsActive = seconds < 0f ? config.Duration : seconds
-                });
+                    BoosterData.Data.ActiveBoosters.Remove(state);
+                    continue;
+                }
+
+                _activeBoosters.Add(new Booster { Config = config, ActivationTime = DateTime.Now.AddSeconds(-seconds), SecondsActive = seconds });
             }
 
             _secondsSinceSpawn = Mathf.Max(0f, BoosterData.GetSecondsSince(BoosterData.Data.LastSpawnTime));

@@ -34,11 +34,12 @@ namespace GalaxyMerge.Controllers
         {
             DeleteAllNotifications();
 
-            // Offline earnings stop growing after the cap, so the reminder fires when it is reached.
+            // Offline earnings stop growing after the cap (5 h once an offer is bought, as GlobalController
+            // counts them), so the reminder fires when it is reached.
             if (AircraftData.Data.AircraftStates.Exists(state => state.IsFighting))
             {
                 Schedule(NotificationType.OfflineEarnings, _offlineEarningsTitle, _offlineEarningsText,
-                    DateTime.Now.AddHours(GlobalConfigManager.Main.OfflineEarningsMaxHours));
+                    DateTime.Now.AddHours(GlobalData.IsAnyOfferPurchased() ? 5 : GlobalConfigManager.Main.OfflineEarningsMaxHours));
             }
 
             // A new daily reward becomes available with each calendar day.
