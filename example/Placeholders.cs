@@ -11,8 +11,10 @@ using Object = UnityEngine.Object;
 
 namespace GalaxyMerge.Example
 {
-    // What the inspector would hold: objects made in code, private scene values set by name, and blank
-    // stand-ins for every reference a scene leaves unset.
+    /// <summary>
+    /// What the inspector would hold: objects made in code, private scene values set by name, and blank
+    /// stand-ins for every reference a scene leaves unset.
+    /// </summary>
     public static class Placeholders
     {
         private const BindingFlags FIELDS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;

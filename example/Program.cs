@@ -14,8 +14,10 @@ using Object = UnityEngine.Object;
 
 namespace GalaxyMerge.Example
 {
-    // Unity's part: builds the scene, runs frames of 1/60 s and feeds the commands of a script (or standard
-    // input) to the game as input and application events; `screen` prints what a renderer would draw.
+    /// <summary>
+    /// Unity's part: builds the scene, runs frames of 1/60 s and feeds the commands of a script (or standard
+    /// input) to the game as input and application events; `screen` prints what a renderer would draw.
+    /// </summary>
     public static class Program
     {
         private const float FRAME_TIME = 1f / 60f;

@@ -17,9 +17,11 @@ using static GalaxyMerge.Example.Placeholders;
 
 namespace GalaxyMerge.Example
 {
-    // The game's one scene, built in code: a GameObject per scene behaviour, the prefabs whose structure the
-    // code reads, and scene values. The camera shows x -5.6..5.6, y -10..10: enemies at the top, the
-    // fighting formation above the middle, the hangar (merge board) in the lower half.
+    /// <summary>
+    /// The game's one scene, built in code: a GameObject per scene behaviour, the prefabs whose structure the
+    /// code reads, and scene values. The camera shows x -5.6..5.6, y -10..10: enemies at the top, the
+    /// fighting formation above the middle, the hangar (merge board) in the lower half.
+    /// </summary>
     public static class Scene
     {
         private const int ENEMY_LAYER = 8;

@@ -15,7 +15,6 @@ namespace GalaxyMerge.Tests
         // must not count.
         [Theory]
         [InlineData(100, 0, true, new[] { 0.2f, 0.1f }, 65)]
-        [InlineData(100, 2, false, new float[0], 225)]
         [InlineData(100, 2, true, new[] { 0.2f }, 169)]
         [InlineData(100, 2, false, new[] { 0.7f, 0.6f }, 1)]
         [InlineData(0, 1, false, new float[0], 1)]

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -8,24 +9,12 @@ namespace GalaxyMerge.Tests
     public class BattleTests
     {
         // A profile with the tutorial done, as the game writes it.
-        private static string Save(int level, int fighters, int wave)
+        private static string Save(int level, int fighters, int wave) => Start.Saved(new
         {
-            var states = new JArray();
-            for (var i = 0; i < fighters; i++)
-            {
-                states.Add(JObject.Parse($"{{Level:{level},Slot:{{Index:{i}}},IsFighting:true,Order:{i}}}"));
-            }
-            var dict = new JObject
-            {
-                ["TutorialDataContainer"] = "{\"Completed\":true,\"Step\":100}",
-                ["AircraftDataContainer"] = new JObject { ["AircraftStates"] = states, ["AircraftPrices"] = new JArray() }.ToString(0),
-                ["WaveDataContainer"] = $"{{\"CurrentWave\":{{\"Value\":\"{wave}\"}},\"WaveIndex\":{wave},\"BossIndex\":{{\"Value\":\"0\"}}}}",
-            };
-            var save = Start.NewSave();
-            Directory.CreateDirectory(save);
-            File.WriteAllText(save + "/PlayerPrefs.json", new JObject { ["Strings"] = new JObject { ["key"] = new JObject { ["Dict"] = dict }.ToString() } }.ToString());
-            return save;
-        }
+            TutorialDataContainer = new { Completed = true, Step = 100 },
+            AircraftDataContainer = new { AircraftStates = Enumerable.Range(0, fighters).Select(i => new { Level = level, Slot = new { Index = i }, IsFighting = true, Order = i }), AircraftPrices = new int[0] },
+            WaveDataContainer = new { CurrentWave = new { Value = wave + "" }, WaveIndex = wave, BossIndex = new { Value = "0" } },
+        });
 
         private static JToken Waves(string save) => JObject.Parse((string)JObject.Parse((string)JObject.Parse(
             File.ReadAllText(save + "/PlayerPrefs.json"))["Strings"]["key"])["Dict"]["WaveDataContainer"]);

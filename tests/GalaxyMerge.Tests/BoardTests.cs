@@ -1,12 +1,12 @@
 using System;
-using System.IO;
 using System.Linq;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace GalaxyMerge.Tests
 {
-    // Hangar slots: x -3.3, -1.1, 1.1, 3.3; rows y -3.4, -5.6, -7.8.
+    /// <summary>
+    /// Hangar slots: x -3.3, -1.1, 1.1, 3.3; rows y -3.4, -5.6, -7.8.
+    /// </summary>
     public class BoardTests
     {
         // The save the game writes: tutorial done, reward taken; levels by slot ("1f" fights).
@@ -14,19 +14,14 @@ namespace GalaxyMerge.Tests
         {
             var states = slots.Select((s, i) => new { Level = int.Parse(s.TrimEnd('f')), Slot = new { Index = i }, IsFighting = s.EndsWith("f"), Order = i })
                 .Where(s => s.Level > 0).ToList();
-            var dict = new
+            return Start.Saved(new
             {
-                TutorialDataContainer = J(new { Completed = true, Step = 100 }),
-                DailyLoginContainer = J(new { CurrentDay = 1, CurrentStreak = 1, LastLoginDate = DateTime.Now.ToString() }),
-                ShopDataContainer = J(new { Gold = new { Value = "100" }, Gems = new { Value = "50" }, HighestAircraftLevel = states.Max(s => s.Level) }),
-                AircraftDataContainer = J(new { AircraftStates = states }),
-            };
-            var save = Directory.CreateDirectory(Start.NewSave()).FullName;
-            File.WriteAllText(save + "/PlayerPrefs.json", J(new { Strings = new { key = J(new { Dict = dict }) } }));
-            return save;
+                TutorialDataContainer = new { Completed = true, Step = 100 },
+                DailyLoginContainer = new { CurrentDay = 1, CurrentStreak = 1, LastLoginDate = DateTime.Now.ToString() },
+                ShopDataContainer = new { Gold = new { Value = "100" }, Gems = new { Value = "50" }, HighestAircraftLevel = states.Max(s => s.Level) },
+                AircraftDataContainer = new { AircraftStates = states },
+            });
         }
-
-        private static string J(object value) => JsonConvert.SerializeObject(value);
 
         [Fact]
         public void MergeUnlocksNextLevelThenRateUs()

@@ -9,8 +9,10 @@ using Object = UnityEngine.Object;
 
 namespace GalaxyMerge.Tests
 {
-    // The game's data from src/Resources, PlayerPrefs in a new folder and no profile node cached:
-    // every test starts as a first run. Scene objects a test adds are destroyed after it.
+    /// <summary>
+    /// The game's data from src/Resources, PlayerPrefs in a new folder and no profile node cached:
+    /// every test starts as a first run. Scene objects a test adds are destroyed after it.
+    /// </summary>
     public abstract class GameTest : IDisposable
     {
         private static readonly string SaveRoot = Path.Combine(Path.GetTempPath(), "GalaxyMerge.Tests." + Environment.ProcessId);

@@ -1,22 +1,23 @@
 using System;
-using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using GalaxyMerge.Controllers;
 using GalaxyMerge.Managers;
 using GalaxyMerge.Profile;
 using GalaxyMerge.View.UI;
-using Newtonsoft.Json;
 using Swift.Purchaser;
 using TMPro;
+using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace GalaxyMerge.Tests
 {
     [Collection("Game")]
     public class InappAndBoosterTests : GameTest
     {
-        private const string Fighter = "Aircraft={'AircraftStates':[{'Level':1,'Slot':{},'IsFighting':true}]}";
-        private static readonly string Away = "Shop={'Gold':{'Value':'100'},'Gems':{'Value':'2'},'HighestAircraftLevel':1,'LastSessionTime':'" + DateTime.Now.AddHours(-1) + "'}";
+        private const string Fighter = "AircraftDataContainer:{AircraftStates:[{Level:1,Slot:{},IsFighting:true}]}";
+        private static readonly string Away = "ShopDataContainer:{Gold:{Value:'100'},Gems:{Value:'2'},HighestAircraftLevel:1,LastSessionTime:'" + DateTime.Now.AddHours(-1) + "'}";
 
         private static string Run(string script, string save, params string[] parts)
         {
@@ -25,13 +26,7 @@ namespace GalaxyMerge.Tests
             return run;
         }
 
-        private static string Saved(params string[] nodes)
-        {
-            var save = Directory.CreateDirectory(Start.NewSave()).FullName;
-            var dict = nodes.Append("Tutorial={'Completed':true}").ToDictionary(n => n.Split('=')[0] + "DataContainer", n => n[(n.IndexOf('=') + 1)..].Replace('\'', '"'));
-            File.WriteAllText(save + "/PlayerPrefs.json", JsonConvert.SerializeObject(new { Strings = new { key = JsonConvert.SerializeObject(new { Dict = dict }) } }));
-            return save;
-        }
+        private static string Saved(params string[] nodes) => Start.Saved("{" + string.Join(",", nodes.Prepend("TutorialDataContainer:{Completed:true}")) + "}");
 
         private void Paid(Action buy)
         {
@@ -53,7 +48,7 @@ namespace GalaxyMerge.Tests
         [Fact]
         public void SpecialOffer()
         {
-            Run("call OfflineEarningsWindow Hide; wait 2; screen; call SpecialOfferWindow OnBuyClick", Saved(Fighter, Away, "TotalGold={'TotalGold':{'Value':'300000'}}"), "3,1M  priceText=$4.99  priceBeforeDiscount=$19.96", "special_offer_1 for $4.99: not paid");
+            Run("call OfflineEarningsWindow Hide; wait 2; screen; call SpecialOfferWindow OnBuyClick", Saved(Fighter, Away, "TotalGoldDataContainer:{TotalGold:{Value:'300000'}}"), "3,1M  priceText=$4.99  priceBeforeDiscount=$19.96", "special_offer_1 for $4.99: not paid");
             var entry = Add<SpecialOfferController>();
             var offer = Add<SpecialOfferWindow>();
             foreach (var f in new[] { "_goldText", "_priceText", "_priceBeforeDiscount" }) Wire(offer, f, Add<TextMeshProUGUI>());
@@ -76,6 +71,24 @@ namespace GalaxyMerge.Tests
             var run = Run("call DailyLoginWindowPanel OnClaimClick; call DailyRewardWindow Hide; call DailyLoginWindowPanel Hide; wait 31" + string.Concat(from x in "-2 -1.2 -0.4 0.4 1.2 2".Split() from y in "0.8 1.6 2.4 3.2".Split() select $"; tap {x} {y}") + "; quit", save, "activated: Damage", "Booster_Name=Damage", "aircraft_1 DPS 20,");
             Assert.Equal(3, run.Split("Booster activated").Length);
             Run("wait 62", save, "expired: Damage");
+        }
+
+        // A floating booster is one of the spawnable rows at random: in time each row floats, the gold discount too.
+        [Fact]
+        public void EveryBoosterFloats()
+        {
+            var controller = Add<BoosterController>();
+            var rows = BoosterConfigManager.Instance.Items.Select(config => "FloatingBooster_" + config.Id).ToHashSet();
+            var floated = new HashSet<string>();
+            for (var i = 0; i < 400 && !floated.IsSupersetOf(rows); i++)
+            {
+                EngineHost.Step(31f);
+                controller.DoUpdate();
+                floated.UnionWith(Object.FindObjectsOfType<SpriteRenderer>().Select(renderer => renderer.name));
+            }
+            controller.CanSpawnBooster = false;
+            controller.DoUpdate();
+            Assert.Superset(rows, floated);
         }
     }
 }

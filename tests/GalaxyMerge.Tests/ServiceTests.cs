@@ -1,5 +1,8 @@
+using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -9,15 +12,13 @@ namespace GalaxyMerge.Tests
     {
         private const string Shop = "call GamePlayWindow OnShopClick; call UpgradesWindow Hide; ";
 
-        // Dev mode, tutorial done, two fighters; ` ~ are escaped quotes.
-        private static string Saved()
+        // Dev mode, tutorial done, two fighters; the offers bought.
+        private static string Saved(params string[] offers) => Start.Saved(new
         {
-            var save = Directory.CreateDirectory(Start.NewSave()).FullName;
-            var fly = "{~Slot~:{~Index~:0},~IsFighting~:true,~Level~:5}";
-            File.WriteAllText(save + "/PlayerPrefs.json", ("{\"Ints\":{\"Dev\":1},\"Strings\":{\"key\":\"{`Dict`:{`TutorialDataContainer`:`{~Completed~:true,~Step~:100}`," +
-                "`AircraftDataContainer`:`{~AircraftStates~:[" + fly + "," + fly.Replace('0', '1') + "]}`}}\"}}").Replace("~", "\\\\\\\"").Replace("`", "\\\""));
-            return save;
-        }
+            TutorialDataContainer = new { Completed = true, Step = 100 },
+            AircraftDataContainer = new { AircraftStates = new[] { 0, 1 }.Select(i => new { Slot = new { Index = i }, IsFighting = true, Level = 5 }) },
+            GlobalDataContainer = new { PurchasedOffers = offers },
+        }, "{Dev:1}");
 
         [Fact]
         public void PauseAndQuitSaveTheProfile()
@@ -25,17 +26,22 @@ namespace GalaxyMerge.Tests
             var save = Saved();
             var run = Start.Run("pause; wait 3; call DailyLoginWindowPanel OnClaimClick; wait 12; screen; pause; quit", save);
             var next = Start.Run("wait 3; screen", save);
-            Assert.Contains(Regex.Match(run, @"goldText=\S+ ", RegexOptions.RightToLeft).Value, next);
+            var gold = Regex.Match(run, @"goldText=\S+ ", RegexOptions.RightToLeft);
+            Assert.True(gold.Success);
+            Assert.Contains(gold.Value, next);
             Assert.Single(Regex.Matches(run, "scheduled .*Daily")); // none while loading
         }
 
         [Fact]
         public void PauseSchedulesNotifications()
         {
-            var save = Saved();
+            var save = Saved("special_offer_1");
             var run = Start.Run("resume; wait 3; pause; resume; pause; quit", save);
             Assert.Matches(@"^((?!cancel)[\s\S])*> pause\n.*#1 .*full of gold.*\n.*#2 .*Daily[\s\S]*cancelled #2", run);
             Assert.Contains("cancelled #4", Start.Run("wait 1", save));
+            // Earnings stop growing at the 5 h cap that a bought offer sets.
+            var full = DateTime.ParseExact(Regex.Match(run, @"#1 on \w+ at ([^:]+:\d+:\d+)").Groups[1].Value, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+            Assert.InRange(full, DateTime.Now.AddHours(5).AddMinutes(-2), DateTime.Now.AddHours(5));
         }
 
         [Fact]
@@ -47,14 +53,9 @@ namespace GalaxyMerge.Tests
             Assert.Contains("show Interstitial", closes[3]);
             Assert.DoesNotContain("Interstitial", closes[1] + closes[2] + closes[4] + tutorial);
             Assert.Contains("Side message: X2", tutorial);
-        }
-
-        [Fact]
-        public void EventsReachEachProvider()
-        {
-            var run = Start.Run("wait 3; " + Shop + Shop + Shop, Saved());
-            Assert.Matches(@"Fabric.*Ad_Place {Ad event=Interstitial}[\s\S]*AdPlayed value 1\n.*AppsFlyer.*{Ad_Place=Interstitial}\n.*Firebase.*{Ad_Place=Interstitial}", run);
-            Assert.Single(Regex.Matches(run, "AdPlayed"));
+            // Each provider hears the ad with its parameters, once.
+            Assert.Matches(@"Fabric.*Ad_Place {Ad event=Interstitial}[\s\S]*AdPlayed value 1\n.*AppsFlyer.*{Ad_Place=Interstitial}\n.*Firebase.*{Ad_Place=Interstitial}", closes[3]);
+            Assert.Single(Regex.Matches(string.Concat(closes.Take(4)), "AdPlayed"));
         }
 
         [Fact]

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace GalaxyMerge.Tests
@@ -11,14 +9,8 @@ namespace GalaxyMerge.Tests
     {
         private const string S = "; call SettingsWindow ";
 
-        private static string Save(string aircraft = "", string shop = "", string nodes = "")
-        {
-            var dict = JObject.Parse($"{{TutorialDataContainer:{{Completed:true}},ShopDataContainer:{{Gold:{{Value:'0'}},Gems:{{Value:'50'}},HighestAircraftLevel:1{shop}}},AircraftDataContainer:{{AircraftStates:[{aircraft}]}}{nodes}}}")
-                .Properties().ToDictionary(p => p.Name, p => p.Value.ToString(0));
-            var save = Directory.CreateDirectory(Start.NewSave()).FullName;
-            File.WriteAllText(save + "/PlayerPrefs.json", JsonConvert.SerializeObject(new { Strings = new { key = JsonConvert.SerializeObject(new { Dict = dict }) } }));
-            return save;
-        }
+        private static string Save(string aircraft = "", string shop = "", string nodes = "") =>
+            Start.Saved($"{{TutorialDataContainer:{{Completed:true}},ShopDataContainer:{{Gold:{{Value:'0'}},Gems:{{Value:'50'}},HighestAircraftLevel:1{shop}}},AircraftDataContainer:{{AircraftStates:[{aircraft}]}}{nodes}}}");
 
         private static string Times(string line, int n) => string.Concat(Enumerable.Repeat(line, n));
 
@@ -27,7 +19,9 @@ namespace GalaxyMerge.Tests
         [Fact]
         public void OfflineEarnings()
         {
-            var save = Save("{Level:1,Slot:{},IsFighting:true}", $",LastSessionTime:'{DateTime.Now.AddHours(-5)}'");
+            // The damage booster ran out while the player was away: it doubles nothing.
+            var save = Save("{Level:1,Slot:{},IsFighting:true}", $",LastSessionTime:'{DateTime.Now.AddHours(-5)}'",
+                $",BoosterDataContainer:{{ActiveBoosters:[{{Id:'damage',ActivationTime:'{DateTime.Now.AddHours(-5)}'}}]}}");
             var away = Start.Run("wait 5; screen; call OfflineEarningsWindow OnDoubleForGemsClick; call OfflineEarningsWindow OnDoubleForAdClick; wait 2; screen; quit", save);
             var back = Start.Run("wait 3; screen", save);
             Assert.Matches("(?s)Text=72,0K.*gemText=48 .*Text=144,0K", away);

@@ -20,7 +20,9 @@ namespace GalaxyMerge.Tests
         public string UniqueId => Id;
     }
 
-    // A sheet like the game's config managers, over its own rows.
+    /// <summary>
+    /// A sheet like the game's config managers, over its own rows.
+    /// </summary>
     public class CellSheet : SheetDictionarySingleton<CellRow, CellSheet>
     {
         protected override string ResourcesFolder => "Tests/Cells";

@@ -1,30 +1,19 @@
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace GalaxyMerge.Tests
 {
     public class ShopTests
     {
-        private static string J(object v) => JsonConvert.SerializeObject(v);
-
         // Saved profile: tutorial done, free upgrade due, aircraft "level:fighting" in slots 0...
-        private static string Save(int gold, int gems, int top, params string[] aircraft)
+        private static string Save(int gold, int gems, int top, params string[] aircraft) => Start.Saved(new
         {
-            var dir = Directory.CreateDirectory(Start.NewSave()).FullName;
-            var key = J(new { Dict = new
-            {
-                TutorialDataContainer = "{\"Completed\":true,\"Step\":100}",
-                ShopDataContainer = J(new { Gold = new { Value = gold + "" }, Gems = new { Value = gems + "" },
-                    HighestAircraftLevel = top, LastFreeUpgradeTime = "2000-01-01" }),
-                AircraftDataContainer = J(new { AircraftPrices = new int[0], AircraftStates = aircraft.Select((a, i) =>
-                    new { Level = a[0] - '0', Slot = new { Index = i }, IsFighting = a.EndsWith('1') }) }),
-            } });
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), J(new { Strings = new { key } }));
-            return dir;
-        }
+            TutorialDataContainer = new { Completed = true, Step = 100 },
+            ShopDataContainer = new { Gold = new { Value = gold + "" }, Gems = new { Value = gems + "" }, HighestAircraftLevel = top, LastFreeUpgradeTime = "2000-01-01" },
+            AircraftDataContainer = new { AircraftPrices = new int[0], AircraftStates = aircraft.Select((a, i) =>
+                new { Level = a[0] - '0', Slot = new { Index = i }, IsFighting = a.EndsWith('1') }) },
+        });
 
         // Opens the shop; "XItem[n]" presses the n-th card's buy button.
         private static string Run(string script, string save) =>

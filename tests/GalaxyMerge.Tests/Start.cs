@@ -2,11 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace GalaxyMerge.Tests
 {
-    // Runs the built start as its own process, as a player would: a command script on standard
-    // input, a save folder of its own; returns all it printed.
+    /// <summary>
+    /// Runs the built start as its own process, as a player would: a command script on standard
+    /// input, a save folder of its own; returns all it printed.
+    /// </summary>
     public static class Start
     {
         private static readonly string Dll = Path.Combine(Root(), "example", "bin",
@@ -15,6 +19,21 @@ namespace GalaxyMerge.Tests
         public static string NewSave()
         {
             return Path.Combine(Path.GetTempPath(), "GalaxyMerge.Start." + Guid.NewGuid().ToString("N"));
+        }
+
+        // A new save folder with the profile as the game writes it: each node of `nodes` (an object, or relaxed
+        // JSON such as {TutorialDataContainer:{Completed:true}}) stored as text in the profile's key; `ints` are other prefs.
+        public static string Saved(object nodes, string ints = "{}")
+        {
+            var dict = nodes is string text ? JObject.Parse(text) : JObject.FromObject(nodes);
+            foreach (var node in dict.Properties())
+            {
+                node.Value = node.Value.ToString(Formatting.None);
+            }
+            var save = Directory.CreateDirectory(NewSave()).FullName;
+            var key = new JObject { ["Dict"] = dict }.ToString(Formatting.None);
+            File.WriteAllText(Path.Combine(save, "PlayerPrefs.json"), new JObject { ["Ints"] = JObject.Parse(ints), ["Strings"] = new JObject { ["key"] = key } }.ToString());
+            return save;
         }
 
         public static string Run(string script, string save = null, Dictionary<string, string> env = null)
