@@ -6,8 +6,7 @@ namespace Unity.Notifications.Android
 {
     public enum Importance
     {
-        Default,
-        High
+        Default
     }
 
     public class AndroidNotificationChannel
@@ -16,13 +15,11 @@ namespace Unity.Notifications.Android
         {
             Id = id;
             Name = name;
-            Description = description;
             Importance = importance;
         }
 
         public string Id { get; set; }
         public string Name { get; set; }
-        public string Description { get; set; }
         public Importance Importance { get; set; }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for the SDK services' dashboards (not available here): each stand-in prints what it is given on one line
+// The print helper that the SDK stand-ins share: one console line per call, the SDK's name, what it was given and its values
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -48,8 +48,8 @@ namespace Swift.Purchaser
                 return;
             }
             Console.WriteLine($"[Billing] buy {product.ProductId} for {product.DefaultPrice}: paid");
-            var metadata = new ProductMetadata(product.DefaultPrice, StoreCurrency, (decimal)GetPrice(product));
-            var definition = new ProductDefinition(product.ProductId, product.ProductType);
+            var metadata = new ProductMetadata(StoreCurrency, (decimal)GetPrice(product));
+            var definition = new ProductDefinition(product.ProductId);
             product.OnPurchaseCompleted(new Product(definition, metadata, "test-" + ++_transactions), false);
         }
     }

@@ -8,11 +8,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxEditor = 16
+        Android = 11
     }
 
     public static class Application
@@ -60,7 +56,6 @@ namespace UnityEngine
         private class Store
         {
             public Dictionary<string, int> Ints = new Dictionary<string, int>();
-            public Dictionary<string, float> Floats = new Dictionary<string, float>();
             public Dictionary<string, string> Strings = new Dictionary<string, string>();
         }
 
@@ -72,10 +67,9 @@ namespace UnityEngine
         internal static void Unload() => _store = null;
 
         public static bool HasKey(string key) =>
-            Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key);
+            Data.Ints.ContainsKey(key) || Data.Strings.ContainsKey(key);
 
         public static int GetInt(string key, int defaultValue = 0) => Data.Ints.TryGetValue(key, out var v) ? v : defaultValue;
-
 
         public static string GetString(string key, string defaultValue = "") => Data.Strings.TryGetValue(key, out var v) ? v : defaultValue;
 
@@ -96,7 +90,6 @@ namespace UnityEngine
         private static void Remove(string key)
         {
             Data.Ints.Remove(key);
-            Data.Floats.Remove(key);
             Data.Strings.Remove(key);
         }
 

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         private float _aspect = -1f;
 
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
@@ -17,7 +16,6 @@ namespace UnityEngine
             get => _aspect > 0f ? _aspect : Screen.width / (float)Screen.height;
             set => _aspect = value;
         }
-
 
         public static Camera main
         {

@@ -23,7 +23,6 @@ namespace UnityEngine
 
         public static IReadOnlyList<GameObject> AllObjects => _objects.Where(go => go.InScene).ToList();
         public static bool QuitRequested { get; internal set; }
-        public static event Action<int> SceneLoadRequested;
 
         public static string ResourcesFolder
         {
@@ -75,10 +74,8 @@ namespace UnityEngine
             Time.BeginFrame(deltaTime);
             foreach (var operation in _operations.ToList())
             {
-                if (operation.TryComplete())
-                {
-                    _operations.Remove(operation);
-                }
+                operation.Complete();
+                _operations.Remove(operation);
             }
 
             RunStarts();
@@ -106,8 +103,6 @@ namespace UnityEngine
         public static void SendApplicationPause(bool paused) => SendToAwake("OnApplicationPause", paused);
 
         public static void SendApplicationQuit() => SendToAwake("OnApplicationQuit");
-
-        internal static void RequestScene(int index) => SceneLoadRequested?.Invoke(index);
 
         internal static void Register(GameObject go) => _objects.Add(go);
 

@@ -22,19 +22,17 @@ namespace UnityEngine
         Mouse2 = 325
     }
 
-    // The host changes the state between frames; Down and Up hold for the next frame only.
+    // The host changes the state between frames; Down holds for the next frame only.
     public static class Input
     {
         private static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> _up = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; private set; }
         public static bool anyKey => _held.Count > 0;
 
         public static bool GetKey(KeyCode key) => _held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => _down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => _up.Contains(key);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
 
@@ -44,9 +42,9 @@ namespace UnityEngine
             {
                 _down.Add(key);
             }
-            else if (!pressed && _held.Remove(key))
+            else if (!pressed)
             {
-                _up.Add(key);
+                _held.Remove(key);
             }
         }
 
@@ -57,7 +55,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             _down.Clear();
-            _up.Clear();
         }
     }
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
     {
         public string menuName { get; set; }
         public string fileName { get; set; }
-        public int order { get; set; }
     }
 
     public class Object
@@ -58,8 +57,6 @@ namespace UnityEngine
             (T)Cloner.Clone(original, parent, worldPositionStays);
 
         public static void Destroy(Object obj) => EngineHost.QueueDestroy(obj, 0f);
-
-        public static void Destroy(Object obj, float t) => EngineHost.QueueDestroy(obj, t);
 
         public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
 

@@ -4,32 +4,27 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable
     }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
 
         public string id { get; }
-        public ProductType type { get; }
     }
 
     public class ProductMetadata
     {
-        public ProductMetadata(string priceString, string currencyCode, decimal price)
+        public ProductMetadata(string currencyCode, decimal price)
         {
-            localizedPriceString = priceString;
             isoCurrencyCode = currencyCode;
             localizedPrice = price;
         }
 
-        public string localizedPriceString { get; }
         public string isoCurrencyCode { get; }
         public decimal localizedPrice { get; }
     }

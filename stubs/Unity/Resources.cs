@@ -16,10 +16,6 @@ namespace UnityEngine
     {
         private readonly byte[] _bytes;
 
-        public TextAsset() : this("")
-        {
-        }
-
         public TextAsset(string text)
         {
             _bytes = Encoding.UTF8.GetBytes(text);
@@ -31,7 +27,6 @@ namespace UnityEngine
         }
 
         public string text => Encoding.UTF8.GetString(_bytes).TrimStart('\uFEFF');
-        public byte[] bytes => _bytes;
         public override string ToString() => text;
     }
 
@@ -57,8 +52,6 @@ namespace UnityEngine
         internal static void ClearCache() => _cache.Clear();
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -229,21 +222,6 @@ namespace UnityEngine
                                    string.Equals(k, name, StringComparison.OrdinalIgnoreCase))
                 .Select(Get).FirstOrDefault(type.IsInstanceOfType);
 
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            if (unloadAllLoadedObjects)
-            {
-                foreach (var asset in _loaded.Values.Where(a => !(a is null)))
-                {
-                    EngineHost.DestroyNow(asset);
-                }
-            }
-
-            _loaded.Clear();
-            _files.Clear();
-            _destroyed = true;
-        }
-
         private Object Get(string file)
         {
             if (!_loaded.TryGetValue(file, out var asset))
@@ -261,14 +239,7 @@ namespace UnityEngine
     {
         private static readonly JsonSerializerSettings Default = Settings(Resources.Load);
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint) =>
-            JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, Default);
-
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, Default);
-
-        public static object FromJson(string json, Type type) => JsonConvert.DeserializeObject(json, type, Default);
 
         internal static JsonSerializerSettings Settings(Func<string, Type, Object> resolve) => new JsonSerializerSettings
         {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not available here): scene loads handed to the host, which builds scenes in code
+// Stand-in for the Unity engine (not available here): scene loads are printed and complete at the next frame (the host builds the scene in code)
 using System;
 
 namespace UnityEngine.SceneManagement
@@ -8,7 +8,7 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {
             Console.WriteLine("[SceneManager] LoadSceneAsync " + sceneBuildIndex);
-            return new AsyncOperation(() => EngineHost.RequestScene(sceneBuildIndex));
+            return new AsyncOperation();
         }
     }
 }

@@ -101,26 +101,17 @@ namespace UnityEngine
         }
     }
 
-    // Completes at the host's next frame (scene loads: once allowSceneActivation is true); handlers added
-    // after completion are called at once, as in Unity.
+    // Completes at the host's next frame; handlers added after completion are called at once, as in Unity.
     public class AsyncOperation
     {
         private Action<AsyncOperation> _completed;
-        private readonly Action _onComplete;
 
-        internal AsyncOperation() : this(null)
+        internal AsyncOperation()
         {
-        }
-
-        internal AsyncOperation(Action onComplete)
-        {
-            _onComplete = onComplete;
             EngineHost.AddOperation(this);
         }
 
         public bool isDone { get; private set; }
-        public float progress => isDone ? 1f : 0.9f;
-        public bool allowSceneActivation { get; set; } = true;
 
         public event Action<AsyncOperation> completed
         {
@@ -138,17 +129,10 @@ namespace UnityEngine
             remove => _completed -= value;
         }
 
-        internal bool TryComplete()
+        internal void Complete()
         {
-            if (!allowSceneActivation)
-            {
-                return false;
-            }
-
             isDone = true;
-            _onComplete?.Invoke();
             _completed?.Invoke(this);
-            return true;
         }
     }
 }

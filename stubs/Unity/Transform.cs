@@ -143,7 +143,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         private Vector2 _sizeDelta = new Vector2(100, 100);
-        private Vector2 _pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 sizeDelta
         {
@@ -151,6 +150,6 @@ namespace UnityEngine
             set => _sizeDelta = value;
         }
 
-        public Rect rect => new Rect(-_sizeDelta.x * _pivot.x, -_sizeDelta.y * _pivot.y, _sizeDelta.x, _sizeDelta.y);
+        public Rect rect => new Rect { height = _sizeDelta.y };
     }
 }

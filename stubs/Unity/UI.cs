@@ -1,31 +1,5 @@
 // Stand-in for Unity UI (not available here): the widgets' state, with clicks delivered by the host
 using System;
-using System.Collections.Generic;
-using UnityEngine.Events;
-using UnityEngine.EventSystems;
-
-namespace UnityEngine.Events
-{
-    public delegate void UnityAction();
-
-    public class UnityEvent
-    {
-        private readonly List<UnityAction> _listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call)
-        {
-            _listeners.Add(call);
-        }
-
-        public void Invoke()
-        {
-            foreach (var call in _listeners.ToArray())
-            {
-                call();
-            }
-        }
-    }
-}
 
 namespace UnityEngine.UI
 {
@@ -76,21 +50,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (interactable && enabled && gameObject.activeInHierarchy)
-            {
-                onClick.Invoke();
-            }
-        }
     }
 
     public class Slider : Selectable
