@@ -19,7 +19,7 @@ namespace Swift.Purchaser
         // Only tests set this: the store then answers every purchase as paid.
         public static bool TestAnswerPaid;
 
-        private const string StoreCurrency = "USD";
+        private const string STORE_CURRENCY = "USD";
         private int _transactions;
 
         public static SwiftPurchaser Instance { get; } = new SwiftPurchaser();
@@ -48,7 +48,7 @@ namespace Swift.Purchaser
                 return;
             }
             Console.WriteLine($"[Billing] buy {product.ProductId} for {product.DefaultPrice}: paid");
-            var metadata = new ProductMetadata(StoreCurrency, (decimal)GetPrice(product));
+            var metadata = new ProductMetadata(STORE_CURRENCY, (decimal)GetPrice(product));
             var definition = new ProductDefinition(product.ProductId);
             product.OnPurchaseCompleted(new Product(definition, metadata, "test-" + ++_transactions), false);
         }

@@ -23,7 +23,9 @@ namespace SwiftGoogleSheetParser
         void Load(Action onFinish);
     }
 
-    // Reads cells of one of the game's own types (Type); the first parser of a field's type wins.
+    /// <summary>
+    /// Reads cells of one of the game's own types (Type); the first parser of a field's type wins.
+    /// </summary>
     public interface ICustomStringParser
     {
         Type Type { get; }
@@ -32,7 +34,7 @@ namespace SwiftGoogleSheetParser
 
     public abstract class DownloadableObject : ScriptableObject, ILoadable
     {
-        private const string SheetsUrlVariable = "GALAXYMERGE_SHEETS_URL";
+        private const string SHEETS_URL_VARIABLE = "GALAXYMERGE_SHEETS_URL";
 
         private static readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         private static SheetDownloadRunner _runner;
@@ -69,10 +71,10 @@ namespace SwiftGoogleSheetParser
 
         public void StartDownloading(Action<bool> onFinished)
         {
-            var baseUrl = Environment.GetEnvironmentVariable(SheetsUrlVariable);
+            var baseUrl = Environment.GetEnvironmentVariable(SHEETS_URL_VARIABLE);
             var url = string.IsNullOrEmpty(baseUrl) ? name + ".csv" : baseUrl.TrimEnd('/') + "/" + name + ".csv";
             var request = string.IsNullOrEmpty(baseUrl)
-                ? Task.FromException<string>(new InvalidOperationException(SheetsUrlVariable + " is not set"))
+                ? Task.FromException<string>(new InvalidOperationException(SHEETS_URL_VARIABLE + " is not set"))
                 : _http.GetStringAsync(url);
             if (!_runner)
             {
@@ -292,12 +294,16 @@ namespace SwiftGoogleSheetParser
         }
     }
 
-    // Runs the download coroutines; one hidden object for the whole game.
+    /// <summary>
+    /// Runs the download coroutines; one hidden object for the whole game.
+    /// </summary>
     internal sealed class SheetDownloadRunner : MonoBehaviour
     {
     }
 
-    // CSV: first row = column names; quoted cells may hold commas, quotes ("") and line breaks.
+    /// <summary>
+    /// CSV: first row = column names; quoted cells may hold commas, quotes ("") and line breaks.
+    /// </summary>
     internal static class SheetCsv
     {
         public static List<Dictionary<string, string>> Read(string csv)

@@ -32,7 +32,9 @@ namespace SwiftMerger
         void ProcessDragging(Vector3 pos, Transform container);
     }
 
-    // Reads the pointer every frame: press on an item, drag it, release it, and reports what happened.
+    /// <summary>
+    /// Reads the pointer every frame: press on an item, drag it, release it, and reports what happened.
+    /// </summary>
     public class MergeController : MonoBehaviour
     {
         private static MergeController _instance;

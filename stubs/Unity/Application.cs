@@ -48,7 +48,9 @@ namespace UnityEngine
         public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
     }
 
-    // Kept in PlayerPrefs.json under Application.persistentDataPath, read on first use, written on each change.
+    /// <summary>
+    /// Kept in PlayerPrefs.json under Application.persistentDataPath, read on first use, written on each change.
+    /// </summary>
     public static class PlayerPrefs
     {
         private static Store _store;

@@ -22,7 +22,9 @@ namespace UnityEngine
         Mouse2 = 325
     }
 
-    // The host changes the state between frames; Down holds for the next frame only.
+    /// <summary>
+    /// The host changes the state between frames; Down holds for the next frame only.
+    /// </summary>
     public static class Input
     {
         private static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();

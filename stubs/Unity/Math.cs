@@ -174,7 +174,9 @@ namespace UnityEngine
         }
     }
 
-    // Evaluates linearly between keys (Unity's tangents are not kept); outside the keys it holds the end values.
+    /// <summary>
+    /// Evaluates linearly between keys (Unity's tangents are not kept); outside the keys it holds the end values.
+    /// </summary>
     [Serializable]
     public class AnimationCurve
     {

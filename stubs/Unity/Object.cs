@@ -138,13 +138,15 @@ namespace UnityEngine
         }
     }
 
-    // Copies what Unity's serializer would: the fields of engine components, the public and [SerializeField]
-    // fields of game types, deep for arrays, lists and [Serializable] classes. References to objects inside the
-    // cloned hierarchy are re-pointed to their clones.
+    /// <summary>
+    /// Copies what Unity's serializer would: the fields of engine components, the public and [SerializeField]
+    /// fields of game types, deep for arrays, lists and [Serializable] classes. References to objects inside the
+    /// cloned hierarchy are re-pointed to their clones.
+    /// </summary>
     internal static class Cloner
     {
-        private static readonly Assembly EngineAssembly = typeof(Object).Assembly;
-        private static readonly Dictionary<Type, FieldInfo[]> FieldCache = new Dictionary<Type, FieldInfo[]>();
+        private static readonly Assembly _engineAssembly = typeof(Object).Assembly;
+        private static readonly Dictionary<Type, FieldInfo[]> _fieldCache = new Dictionary<Type, FieldInfo[]>();
 
         public static Object Clone(Object original, Transform parent, bool worldPositionStays)
         {
@@ -209,7 +211,7 @@ namespace UnityEngine
 
         private static FieldInfo[] FieldsOf(Type type)
         {
-            if (FieldCache.TryGetValue(type, out var fields))
+            if (_fieldCache.TryGetValue(type, out var fields))
             {
                 return fields;
             }
@@ -219,10 +221,10 @@ namespace UnityEngine
             {
                 list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .Where(f => !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && CanCopy(f.FieldType) &&
-                                (t.Assembly == EngineAssembly || f.IsPublic || f.IsDefined(typeof(SerializeField)))));
+                                (t.Assembly == _engineAssembly || f.IsPublic || f.IsDefined(typeof(SerializeField)))));
             }
 
-            return FieldCache[type] = list.ToArray();
+            return _fieldCache[type] = list.ToArray();
         }
 
         private static bool CanCopy(Type t)
@@ -247,7 +249,7 @@ namespace UnityEngine
                 return CanCopy(t.GetGenericArguments()[0]);
             }
 
-            return t.IsDefined(typeof(SerializableAttribute), false) || t.Assembly == EngineAssembly;
+            return t.IsDefined(typeof(SerializableAttribute), false) || t.Assembly == _engineAssembly;
         }
 
         private static void CopyFields(object source, object target, Dictionary<Object, Object> map)
@@ -287,7 +289,7 @@ namespace UnityEngine
             }
 
             var type = value.GetType();
-            if (type.IsPrimitive || type.IsEnum || (type.IsValueType && type.Assembly == EngineAssembly))
+            if (type.IsPrimitive || type.IsEnum || (type.IsValueType && type.Assembly == _engineAssembly))
             {
                 return value;
             }

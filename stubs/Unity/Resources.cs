@@ -42,9 +42,11 @@ namespace UnityEngine
     {
     }
 
-    // Resources.Load reads EngineHost.ResourcesFolder: X.asset is JSON {"type": "<full type name>", ...fields}
-    // giving a ScriptableObject, .csv/.txt/.json/.bytes a TextAsset, .png a Sprite; assets the host
-    // registered come first. The same path always gives the same object.
+    /// <summary>
+    /// Resources.Load reads EngineHost.ResourcesFolder: X.asset is JSON {"type": "&lt;full type name&gt;", ...fields}
+    /// giving a ScriptableObject, .csv/.txt/.json/.bytes a TextAsset, .png a Sprite; assets the host
+    /// registered come first. The same path always gives the same object.
+    /// </summary>
     public static class Resources
     {
         private static readonly Dictionary<string, Object> _cache = new Dictionary<string, Object>();
@@ -181,7 +183,9 @@ namespace UnityEngine
         public AssetBundle assetBundle { get; internal set; }
     }
 
-    // A zip of asset files read like Resources (a name is the file name without its extension).
+    /// <summary>
+    /// A zip of asset files read like Resources (a name is the file name without its extension).
+    /// </summary>
     public class AssetBundle : Object
     {
         private readonly Dictionary<string, byte[]> _files = new Dictionary<string, byte[]>();
@@ -234,12 +238,14 @@ namespace UnityEngine
         }
     }
 
-    // Unity's JsonUtility: public and [SerializeField] fields only (no properties); lists are replaced.
+    /// <summary>
+    /// Unity's JsonUtility: public and [SerializeField] fields only (no properties); lists are replaced.
+    /// </summary>
     public static class JsonUtility
     {
-        private static readonly JsonSerializerSettings Default = Settings(Resources.Load);
+        private static readonly JsonSerializerSettings _default = Settings(Resources.Load);
 
-        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, Default);
+        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, _default);
 
         internal static JsonSerializerSettings Settings(Func<string, Type, Object> resolve) => new JsonSerializerSettings
         {

@@ -101,7 +101,9 @@ namespace UnityEngine
         }
     }
 
-    // Completes at the host's next frame; handlers added after completion are called at once, as in Unity.
+    /// <summary>
+    /// Completes at the host's next frame; handlers added after completion are called at once, as in Unity.
+    /// </summary>
     public class AsyncOperation
     {
         private Action<AsyncOperation> _completed;
