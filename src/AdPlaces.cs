@@ -1,4 +1,6 @@
-// Where an ad is shown; the name is the analytics label and the ad placement.
+/// <summary>
+/// Where an ad is shown; the name is the analytics label and the ad placement.
+/// </summary>
 public enum AdPlaces {
     Menu_Rewarded,
     Interstitial,

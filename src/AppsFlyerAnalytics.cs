@@ -10,7 +10,7 @@ using UnityEngine.Purchasing;
 /// </summary>
 public class AppsFlyerAnalytics : IAnalyticsProvider {
     // Placeholder: the studio's AppsFlyer dev key goes here.
-    private const string DevKey = "APPSFLYER_DEV_KEY";
+    private const string DEV_KEY = "APPSFLYER_DEV_KEY";
 
     public void Init() {
         Debug.Log("AppsFlyerAnalytics Init");
@@ -18,7 +18,7 @@ public class AppsFlyerAnalytics : IAnalyticsProvider {
             return;
         }
 
-        AppsFlyer.initSDK(DevKey, Application.identifier);
+        AppsFlyer.initSDK(DEV_KEY, Application.identifier);
         AppsFlyer.startSDK();
     }
 

@@ -21,9 +21,6 @@ namespace GalaxyMerge.Behaviours
         [SerializeField] private float _bossShakeStrength = 2f;
         [SerializeField] private float _flyAwayDistance = 25f;
 
-        // Id of the EnemyProjectileConfig this enemy fires; empty fires the first configured one.
-        [SerializeField] private string _projectileId;
-
         private EnemyVisualBehaviour _visualBehaviour;
         private int _order;
         private float _fireTimer;
@@ -104,7 +101,7 @@ namespace GalaxyMerge.Behaviours
             Fire();
         }
 
-        // FireRate is the delay between shots.
+        // FireRate is the delay between shots; every enemy fires the first configured projectile.
         private void Fire()
         {
             if (Config.FireRate <= 0f) return;
@@ -113,10 +110,8 @@ namespace GalaxyMerge.Behaviours
             if (_fireTimer < Config.FireRate) return;
 
             _fireTimer = 0f;
-            var projectiles = EnemyProjectileConfigManager.Instance;
-            var projectile = string.IsNullOrEmpty(_projectileId) ? projectiles.Items[0] : projectiles.GetById(_projectileId);
             SingletonBehaviour<EnemyProjectileController>.Instance
-                .Shoot(projectile, Position, Vector2.down * Config.ProjectileSpeed);
+                .Shoot(EnemyProjectileConfigManager.Instance.Items[0], Position, Vector2.down * Config.ProjectileSpeed);
         }
 
         // Gold earned equals the damage dealt.
@@ -167,9 +162,11 @@ namespace GalaxyMerge.Behaviours
             Kill();
         }
 
+        // OnKillEnemy gives the skin back, so ReturnToPool has none left to reset.
         private void Kill()
         {
             SingletonBehaviour<EnemyController>.Instance.OnKillEnemy(this);
+            _visualBehaviour = null;
             ReturnToPool();
         }
 

@@ -5,7 +5,9 @@ using UnityEngine;
 
 namespace GalaxyMerge.Behaviours
 {
-    // A pooled enemy skin; Reset gives it back to EnemyVisualController.
+    /// <summary>
+    /// A pooled enemy skin; Reset gives it back to EnemyVisualController.
+    /// </summary>
     public class EnemyVisualBehaviour : MonoBehaviour, IPoolable
     {
         private SpriteRenderer[] _renderers;

@@ -11,17 +11,14 @@ namespace GalaxyMerge.Behaviours
         public bool Primary = true;
         public float WeaponCoef = 1f;
 
-        // Id of the ProjectileConfig this gun fires; empty fires the first configured projectile.
-        [SerializeField] private string _projectileId;
-
         private ProjectileConfig _projectile;
         private GunStats _stats;
         private float _timer;
 
+        // Every gun fires the first configured projectile.
         public void Init()
         {
-            var projectiles = ProjectileConfigManager.Instance;
-            _projectile = string.IsNullOrEmpty(_projectileId) ? projectiles.Items[0] : projectiles.GetById(_projectileId);
+            _projectile = ProjectileConfigManager.Instance.Items[0];
         }
 
         // The owner reuses one GunStats instance for all its guns, so the values are copied.

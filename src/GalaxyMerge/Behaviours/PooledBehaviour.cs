@@ -3,7 +3,9 @@ using UnityEngine;
 
 namespace GalaxyMerge.Behaviours
 {
-    // An object is in use while it is active; returning it to the pool deactivates it.
+    /// <summary>
+    /// An object is in use while it is active; returning it to the pool deactivates it.
+    /// </summary>
     public abstract class PooledBehaviour<TConfig> : MonoBehaviour, IPoolable
     {
         public TConfig Config { get; private set; }

@@ -6,7 +6,9 @@ using UnityEngine;
 
 namespace GalaxyMerge.Controllers
 {
-    // One pool per config; each config's prefab is the one in _prefabs named after its Id.
+    /// <summary>
+    /// One pool per config; each config's prefab is the one in _prefabs named after its Id.
+    /// </summary>
     public abstract class BehaviourController<TBehaviour, TConfig, TSelf> : SingletonController<TSelf>, IGlobalControllerListener
         where TBehaviour : PooledBehaviour<TConfig>
         where TConfig : Config

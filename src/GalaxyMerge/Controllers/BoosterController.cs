@@ -183,7 +183,7 @@ namespace GalaxyMerge.Controllers
         }
 
         // Fighters take new stats now; the others get them when they start to fight.
-        private static void RefreshAircraftStats()
+        public static void RefreshAircraftStats()
         {
             foreach (AircraftBehaviour aircraft in AircraftController.Instance.Aircrafts)
             {

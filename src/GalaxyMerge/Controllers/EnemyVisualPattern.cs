@@ -2,7 +2,9 @@ using System;
 
 namespace GalaxyMerge.Controllers
 {
-    // The EnemyVisualConfig ids of one stage's skins.
+    /// <summary>
+    /// The EnemyVisualConfig ids of one stage's skins.
+    /// </summary>
     [Serializable]
     public class EnemyVisualPattern
     {

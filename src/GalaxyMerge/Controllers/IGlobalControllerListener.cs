@@ -1,7 +1,9 @@
 namespace GalaxyMerge.Controllers
 {
-    // Driven by GlobalController: Init on all, then Prepare on all, DoUpdate every frame,
-    // SaveProfile on every save.
+    /// <summary>
+    /// Driven by GlobalController: Init on all, then Prepare on all, DoUpdate every frame,
+    /// SaveProfile on every save.
+    /// </summary>
     public interface IGlobalControllerListener
     {
         void Init(GlobalController controller);

@@ -6,7 +6,9 @@ using UnityEngine;
 
 namespace GalaxyMerge.Controllers
 {
-    // Hints a merge with the finger when the player has been idle with a mergeable pair in the hangar.
+    /// <summary>
+    /// Hints a merge with the finger when the player has been idle with a mergeable pair in the hangar.
+    /// </summary>
     public class IngameAssistLogic : SingletonBehaviour<IngameAssistLogic>
     {
         [SerializeField] private float _idleSeconds = 10f;

@@ -9,7 +9,7 @@ namespace GalaxyMerge.Controllers
 {
     public class NotificationController : SingletonBehaviour<NotificationController>
     {
-        private const string ChannelId = "game_channel";
+        private const string CHANNEL_ID = "game_channel";
 
         [SerializeField] private string _offlineEarningsTitle = "Your hangar is full of gold!";
         [SerializeField] private string _offlineEarningsText = "Your fleet has earned all it can while you were away.";
@@ -21,7 +21,7 @@ namespace GalaxyMerge.Controllers
         {
             base.Awake();
             AndroidNotificationCenter.RegisterNotificationChannel(
-                new AndroidNotificationChannel(ChannelId, "Game", "Rewards and earnings", Importance.Default));
+                new AndroidNotificationChannel(CHANNEL_ID, "Game", "Rewards and earnings", Importance.Default));
         }
 
         // Notifications left from a session that ended while paused are cancelled at start.
@@ -63,7 +63,7 @@ namespace GalaxyMerge.Controllers
         private void Schedule(NotificationType type, string title, string text, DateTime fireTime)
         {
             var notification = new AndroidNotification { Title = title, Text = text, FireTime = fireTime };
-            int id = AndroidNotificationCenter.SendNotification(notification, ChannelId);
+            int id = AndroidNotificationCenter.SendNotification(notification, CHANNEL_ID);
             NotificationData.Data.Notifications.Add(new NotificationData.SetNotification
             {
                 notificationId = id,

@@ -1,6 +1,8 @@
 namespace GalaxyMerge.Controllers
 {
-    // The local notifications the game schedules while paused.
+    /// <summary>
+    /// The local notifications the game schedules while paused.
+    /// </summary>
     public enum NotificationType
     {
         OfflineEarnings,

@@ -2,7 +2,9 @@ using UnityEngine;
 
 namespace GalaxyMerge.Utils
 {
-    // Cached main camera.
+    /// <summary>
+    /// Cached main camera.
+    /// </summary>
     public static class Cam
     {
         private static Camera _main;

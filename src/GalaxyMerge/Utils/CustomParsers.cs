@@ -7,7 +7,9 @@ using UnityEngine;
 
 namespace GalaxyMerge.Utils
 {
-    // Cell parsers for the game's own field types in the config sheets.
+    /// <summary>
+    /// Cell parsers for the game's own field types in the config sheets.
+    /// </summary>
     public static class CustomParsers
     {
         // Asset loaders (Resources/AssetLoaders) that hold the sprites and prefabs named in cells.

@@ -5,7 +5,9 @@ using UnityEngine;
 
 namespace GalaxyMerge.Utils
 {
-    // Runs coroutines for code that is not a MonoBehaviour, on a hidden object of its own.
+    /// <summary>
+    /// Runs coroutines for code that is not a MonoBehaviour, on a hidden object of its own.
+    /// </summary>
     public static class SwiftRoutine
     {
         private static RoutineRunner _runner;

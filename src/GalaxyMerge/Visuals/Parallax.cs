@@ -6,7 +6,9 @@ using UnityEngine;
 
 namespace GalaxyMerge.Visuals
 {
-    // Scrolls the background layers and plays the planets fly-by between stages.
+    /// <summary>
+    /// Scrolls the background layers and plays the planets fly-by between stages.
+    /// </summary>
     public class Parallax : SingletonBehaviour<Parallax>
     {
         // Ordered far to near: each later layer scrolls faster.

@@ -8,8 +8,10 @@ using UnityEngine;
 
 namespace GalaxyMerge.View.UI
 {
-    // Gold price option for aircraft: every unlocked level that the sibling gem method does not
-    // sell. Each purchase raises that level's price.
+    /// <summary>
+    /// Gold price option for aircraft: every unlocked level that the sibling gem method does not
+    /// sell. Each purchase raises that level's price.
+    /// </summary>
     public class AircraftGoldPurchaseMethod : PurchaseMethod<AircraftConfig>
     {
         [SerializeField] private GemPurchaseMethod _gemMethod;

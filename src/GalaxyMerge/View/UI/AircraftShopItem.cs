@@ -10,7 +10,9 @@ using UnityEngine.UI;
 
 namespace GalaxyMerge.View.UI
 {
-    // Aircraft card: levels above the highest reached show the locked sprite and sell nothing.
+    /// <summary>
+    /// Aircraft card: levels above the highest reached show the locked sprite and sell nothing.
+    /// </summary>
     public class AircraftShopItem : ShopItem<AircraftConfig>
     {
         private const string MARKET_BOX_ID = "MarketBox";

@@ -4,9 +4,12 @@ using GalaxyMerge.Managers;
 
 namespace GalaxyMerge.View.UI
 {
-    // One card per aircraft level; the owning window's counters follow each rebuild.
+    /// <summary>
+    /// One card per aircraft level; the owning window's counters follow each rebuild.
+    /// </summary>
     public class AircraftShopWindowPanel : ShopWindowPanel<AircraftConfig, AircraftShopItem>
     {
+        #region Protected
         protected override List<AircraftConfig> GetConfigs()
         {
             return AircraftConfigManager.Instance.Items;
@@ -17,5 +20,6 @@ namespace GalaxyMerge.View.UI
             base.OnSetUpDone();
             Window.Get<UpgradesWindow>().UpdateResourcesText();
         }
+        #endregion
     }
 }

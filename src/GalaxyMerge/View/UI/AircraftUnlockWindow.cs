@@ -9,15 +9,20 @@ using UnityEngine.UI;
 
 namespace GalaxyMerge.View.UI
 {
-    // Shows the aircraft of the highest level reached, which is the one just unlocked.
+    /// <summary>
+    /// Shows the aircraft of the highest level reached, which is the one just unlocked.
+    /// </summary>
     public class AircraftUnlockWindow : Window
     {
+        public event Action OnWindowClosed;
+
+        #region SerializeFields
         [SerializeField] private Image _aircraftImage;
         [SerializeField] private TMP_Text _nameText;
         [SerializeField] private TMP_Text _levelText;
+        #endregion
 
-        public event Action OnWindowClosed;
-
+        #region Protected
         protected override Type GetWindowType()
         {
             return typeof(AircraftUnlockWindow);
@@ -37,5 +42,6 @@ namespace GalaxyMerge.View.UI
             base.OnHide();
             OnWindowClosed?.Invoke();
         }
+        #endregion
     }
 }

@@ -2,12 +2,16 @@ using System;
 
 namespace GalaxyMerge.View.UI
 {
-    // The developers' credits, opened from the settings; its texts are set in the scene.
+    /// <summary>
+    /// The developers' credits, opened from the settings; its texts are set in the scene.
+    /// </summary>
     public class CreditsWindow : Window
     {
+        #region Protected
         protected override Type GetWindowType()
         {
             return typeof(CreditsWindow);
         }
+        #endregion
     }
 }

@@ -8,10 +8,13 @@ using UnityEngine;
 
 namespace GalaxyMerge.View.UI
 {
-    // The week of daily rewards. DailyLoginData.CurrentDay is the day to claim next; it can be
-    // claimed once per calendar day (at once on a profile that never claimed).
+    /// <summary>
+    /// The week of daily rewards. DailyLoginData.CurrentDay is the day to claim next; it can be
+    /// claimed once per calendar day (at once on a profile that never claimed).
+    /// </summary>
     public class DailyLoginWindowPanel : ShopWindow<DailyLoginConfig, DailyLoginItem>
     {
+        #region Protected
         protected override Type GetWindowType()
         {
             return typeof(DailyLoginWindowPanel);
@@ -36,7 +39,9 @@ namespace GalaxyMerge.View.UI
                 GetCurrentItem().SetAvailable();
             }
         }
+        #endregion
 
+        #region Logic
         public void OnClaimClick()
         {
             if (!IsRewardAvailable()) return;
@@ -78,5 +83,6 @@ namespace GalaxyMerge.View.UI
             DailyLoginData.DailyLoginContainer data = DailyLoginData.Data;
             return data.CurrentStreak == 0 || (DateTime.TryParse(data.LastLoginDate, out DateTime last) && last.Date < DateTime.Today);
         }
+        #endregion
     }
 }

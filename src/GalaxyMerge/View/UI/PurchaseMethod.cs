@@ -4,7 +4,9 @@ using UnityEngine;
 
 namespace GalaxyMerge.View.UI
 {
-    // One way to pay for a shop item; a ShopItem charges through its first active method.
+    /// <summary>
+    /// One way to pay for a shop item; a ShopItem charges through its first active method.
+    /// </summary>
     public abstract class PurchaseMethod<T> : MonoBehaviour
     {
         private const string FREE_TEXT = "FREE";

@@ -1,4 +1,3 @@
-using GalaxyMerge.Behaviours;
 using GalaxyMerge.Configs;
 using GalaxyMerge.Controllers;
 using GalaxyMerge.Profile;
@@ -8,7 +7,9 @@ using UnityEngine.UI;
 
 namespace GalaxyMerge.View.UI
 {
-    // Upgrade card: level out of MaxLevel, the bonus it gives now and after the next purchase.
+    /// <summary>
+    /// Upgrade card: level out of MaxLevel, the bonus it gives now and after the next purchase.
+    /// </summary>
     public class UpgradeShopItem : ShopItem<UpgradeConfig>
     {
         [SerializeField] private Image _icon;
@@ -37,16 +38,7 @@ namespace GalaxyMerge.View.UI
             int level = UpgradeData.GetUpgradeData(Item).Level + 1;
             Debug.Log($"Upgrade bought: {Item.Name} level {level}, multiplier {UpgradeData.GetCurrentMultiplier(Item)}");
             AnalyticsManager.Instance.SendEventBuyUpgrade(Item.Name, level);
-
-            // Fighters take the new stats now; the others get them when they start to fight.
-            foreach (AircraftBehaviour aircraft in AircraftController.Instance.Aircrafts)
-            {
-                if (aircraft.CurrentAction == AircraftAction.IsFighting)
-                {
-                    aircraft.SetConfig(aircraft.Config);
-                }
-            }
-
+            BoosterController.RefreshAircraftStats();
             Window.Get<UpgradesWindow>().UpdateUpgradeItems();
         }
 

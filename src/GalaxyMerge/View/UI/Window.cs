@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace GalaxyMerge.View.UI
 {
-    // A screen or popup. Windows are registered by their window type, one instance per type, and
-    // shown by activating their object.
+    /// <summary>
+    /// A screen or popup. Windows are registered by their window type, one instance per type, and
+    /// shown by activating their object.
+    /// </summary>
     public abstract class Window : MonoBehaviour
     {
         private static readonly Dictionary<Type, Window> _windows = new Dictionary<Type, Window>();
@@ -62,7 +63,7 @@ namespace GalaxyMerge.View.UI
             // Back to the game screen alone: it counts as shown again (play input comes back), before
             // the hidden event so that what pauses on a shown window still resumes on this one hiding.
             var game = Get<GamePlayWindow>();
-            if (game != null && game != this && game.IsShown && !_windows.Values.Any(w => w.IsShown && w != game))
+            if (game != null && game != this && game.IsShown && !WindowsManager.Instance.AnyWindowsActive())
             {
                 OnWindowShownGlobal?.Invoke(game);
             }

@@ -4,8 +4,10 @@ using UnityEngine;
 
 namespace GalaxyMerge.View.UI
 {
-    // Registers and initialises every window before any Start runs: the listed ones and those
-    // under this object, inactive ones included.
+    /// <summary>
+    /// Registers and initialises every window before any Start runs: the listed ones and those
+    /// under this object, inactive ones included.
+    /// </summary>
     public class WindowsManager : SingletonBehaviour<WindowsManager>
     {
         [SerializeField] private List<Window> _windows = new List<Window>();
