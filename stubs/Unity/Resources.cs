@@ -16,10 +16,6 @@ namespace UnityEngine
     {
         private readonly byte[] _bytes;
 
-        public TextAsset() : this("")
-        {
-        }
-
         public TextAsset(string text)
         {
             _bytes = Encoding.UTF8.GetBytes(text);
@@ -31,7 +27,6 @@ namespace UnityEngine
         }
 
         public string text => Encoding.UTF8.GetString(_bytes).TrimStart('\uFEFF');
-        public byte[] bytes => _bytes;
         public override string ToString() => text;
     }
 
@@ -47,9 +42,11 @@ namespace UnityEngine
     {
     }
 
-    // Resources.Load reads EngineHost.ResourcesFolder: X.asset is JSON {"type": "<full type name>", ...fields}
-    // giving a ScriptableObject, .csv/.txt/.json/.bytes a TextAsset, .png a Sprite; assets the host
-    // registered come first. The same path always gives the same object.
+    /// <summary>
+    /// Resources.Load reads EngineHost.ResourcesFolder: X.asset is JSON {"type": "&lt;full type name&gt;", ...fields}
+    /// giving a ScriptableObject, .csv/.txt/.json/.bytes a TextAsset, .png a Sprite; assets the host
+    /// registered come first. The same path always gives the same object.
+    /// </summary>
     public static class Resources
     {
         private static readonly Dictionary<string, Object> _cache = new Dictionary<string, Object>();
@@ -57,8 +54,6 @@ namespace UnityEngine
         internal static void ClearCache() => _cache.Clear();
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -188,7 +183,9 @@ namespace UnityEngine
         public AssetBundle assetBundle { get; internal set; }
     }
 
-    // A zip of asset files read like Resources (a name is the file name without its extension).
+    /// <summary>
+    /// A zip of asset files read like Resources (a name is the file name without its extension).
+    /// </summary>
     public class AssetBundle : Object
     {
         private readonly Dictionary<string, byte[]> _files = new Dictionary<string, byte[]>();
@@ -229,21 +226,6 @@ namespace UnityEngine
                                    string.Equals(k, name, StringComparison.OrdinalIgnoreCase))
                 .Select(Get).FirstOrDefault(type.IsInstanceOfType);
 
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            if (unloadAllLoadedObjects)
-            {
-                foreach (var asset in _loaded.Values.Where(a => !(a is null)))
-                {
-                    EngineHost.DestroyNow(asset);
-                }
-            }
-
-            _loaded.Clear();
-            _files.Clear();
-            _destroyed = true;
-        }
-
         private Object Get(string file)
         {
             if (!_loaded.TryGetValue(file, out var asset))
@@ -256,19 +238,14 @@ namespace UnityEngine
         }
     }
 
-    // Unity's JsonUtility: public and [SerializeField] fields only (no properties); lists are replaced.
+    /// <summary>
+    /// Unity's JsonUtility: public and [SerializeField] fields only (no properties); lists are replaced.
+    /// </summary>
     public static class JsonUtility
     {
-        private static readonly JsonSerializerSettings Default = Settings(Resources.Load);
+        private static readonly JsonSerializerSettings _default = Settings(Resources.Load);
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint) =>
-            JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, Default);
-
-        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, Default);
-
-        public static object FromJson(string json, Type type) => JsonConvert.DeserializeObject(json, type, Default);
+        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, _default);
 
         internal static JsonSerializerSettings Settings(Func<string, Type, Object> resolve) => new JsonSerializerSettings
         {
