@@ -24,7 +24,7 @@ namespace GalaxyMerge.Tests
         public void PauseAndQuitSaveTheProfile()
         {
             var save = Saved();
-            var run = Start.Run("pause; wait 3; call DailyLoginWindowPanel OnClaimClick; wait 12; screen; pause; quit", save);
+            var run = Start.Run("pause; wait 3; call DailyLoginWindowPanel OnClaimClick; wait 6; screen; pause; quit", save);
             var next = Start.Run("wait 3; screen", save);
             var gold = Regex.Match(run, @"goldText=\S+ ", RegexOptions.RightToLeft);
             Assert.True(gold.Success);
