@@ -53,7 +53,6 @@ public class DebugDamageInfo : SingletonBehaviour<DebugDamageInfo> {
         // direction.
         if (SingletonBehaviour<GlobalController>.Instance.UseDev) {
             ActivateInfo();
-            // ActivateInfo deactivates the object, so it must be turned back on after that call.
             gameObject.SetActive(true);
         } else {
             activated = false;
@@ -67,7 +66,7 @@ public class DebugDamageInfo : SingletonBehaviour<DebugDamageInfo> {
         idealDPS.gameObject.SetActive(true);
         currentDPS.gameObject.SetActive(true);
         totalGold.gameObject.SetActive(true);
-        gameObject.SetActive(false);
+        gameObject.SetActive(true);
         damageFormula.gameObject.SetActive(true);
     }
 

@@ -78,8 +78,10 @@ public static class Extensions {
         return strAdditional;
     }
 
+    private const int MAX_CACHED = 10000;
+
     /// <summary>
-    /// Entries are never removed. 100 is only the initial capacity.
+    /// Emptied when it holds MAX_CACHED entries. 100 is only the initial capacity.
     /// </summary>
     private static readonly Dictionary<BigInteger, string> CachedBigIntegers = new Dictionary<BigInteger, string>(100);
 
@@ -93,6 +95,10 @@ public static class Extensions {
     public static string ToPrettyFracturedString(this BigInteger value, bool addPlus = false) {
         if (!addPlus && CachedBigIntegers.ContainsKey(value)) {
             return CachedBigIntegers[value];
+        }
+
+        if (CachedBigIntegers.Count >= MAX_CACHED) {
+            CachedBigIntegers.Clear();
         }
 
         var str = value.ToString();
@@ -144,6 +150,10 @@ public static class Extensions {
             return CachedBigIntegers[value];
         }
 
+        if (CachedBigIntegers.Count >= MAX_CACHED) {
+            CachedBigIntegers.Clear();
+        }
+
         var str = value.ToString();
         var strLen = str.Length;
 
@@ -189,6 +199,10 @@ public static class Extensions {
             return CachedFracturedBigIntegers[value];
         }
 
+        if (CachedFracturedBigIntegers.Count >= MAX_CACHED) {
+            CachedFracturedBigIntegers.Clear();
+        }
+
         var str    = value.ToString();
         var strLen = str.Length;
 
@@ -213,14 +227,22 @@ public static class Extensions {
     }
 
 
+    /// <summary>
+    /// Fisher-Yates: each item swaps with a random one at or before it, so every order is equally likely.
+    /// </summary>
     public static void Shuffle<T>(this T[] array) {
-        // Int Range excludes its upper bound, so each comparison returns -1, 0 or 1 at random.
-        Array.Sort(array, (i1, i2) => UnityEngine.Random.Range(-1, 2));
+        for (var i = array.Length - 1; i > 0; i--) {
+            var j = UnityEngine.Random.Range(0, i + 1);
+            (array[i], array[j]) = (array[j], array[i]);
+        }
     }
 
 
     public static void Shuffle<T>(this List<T> list) {
-        list.Sort((i1, i2) => UnityEngine.Random.Range(-1, 2));
+        for (var i = list.Count - 1; i > 0; i--) {
+            var j = UnityEngine.Random.Range(0, i + 1);
+            (list[i], list[j]) = (list[j], list[i]);
+        }
     }
 
 

@@ -62,6 +62,9 @@ namespace GalaxyMerge.Tests
             var save = Saved(Fighter, Away);
             Run("call DamageBoosterWindow Show; call DamageBoosterWindow OnBuyForGemsClick; call DamageBoosterWindow OnBuyForAdClick; wait 2; screen; quit", save, "=2  secondMultiplierText=3  damageBar 23%", "gemText=2 ", "aircraft_1 DPS 20,");
             Run("wait 32", save, "booster: x2", "aircraft_1 DPS 10,");
+            // Closed during the time animation: the bought time is added in full.
+            Run("call DamageBoosterWindow Show; call DamageBoosterWindow OnBuyForGemsClick; call DamageBoosterWindow Hide; wait 2; call DamageBoosterWindow Show; screen",
+                Saved(Fighter, "ShopDataContainer:{Gold:{Value:'100'},Gems:{Value:'3'},HighestAircraftLevel:1}"), "damageBar 98%", "gemText=0 ");
         }
 
         [Fact]

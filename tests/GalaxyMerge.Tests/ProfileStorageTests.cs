@@ -1,4 +1,6 @@
 using System.Numerics;
+using GalaxyMerge.Managers;
+using GalaxyMerge.Model;
 using GalaxyMerge.Profile;
 using SwiftMerger;
 using Xunit;
@@ -47,6 +49,30 @@ namespace GalaxyMerge.Tests
             ProfileManager.Save();
             ReloadProfile();
             Assert.Equal(2, WaveData.Data.WaveIndex);
+        }
+
+        // A start gold other than the default (level 1's price) shows whether the wipe saved it.
+        [Fact]
+        public void DeleteAllSavesTheStartGold()
+        {
+            var main = GlobalConfigManager.Main;
+            var startGold = main.StartGold;
+            main.StartGold = new SerializedBigInteger(250);
+            try
+            {
+                TutorialData.Data.Step = 8;
+                ShopData.Data.Gold = new SerializedBigInteger(999);
+                ShopData.Save();
+
+                ProfileManager.DeleteAll();
+                ReloadProfile();
+
+                Assert.Equal(250, ShopData.Data.Gold.GetValue());
+            }
+            finally
+            {
+                main.StartGold = startGold;
+            }
         }
     }
 }

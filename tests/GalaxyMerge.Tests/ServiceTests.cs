@@ -63,7 +63,8 @@ namespace GalaxyMerge.Tests
         {
             var save = Saved();
             var load = "call DebugWindow Show; wait 3; call DownloadButton OnPointerClick; wait 0.5; screen; ";
-            Assert.Contains("infoText=error..", Start.Run(load, save));
+            // A 2 s shake is over by 2.5 s, so key V starts the next one.
+            Assert.Matches(@"infoText=error\.\.[\s\S]*camera moved", Start.Run(load + "call CameraBehaviour ShakeCamera 2 1; wait 2.5; key V; wait 0.3; screen", save));
             var dir = Directory.CreateTempSubdirectory().FullName;
             var csv = "/GlobalConfigManager.csv";
             File.Copy(Start.Root() + "/src/Resources/Configs/GlobalConfigManager" + csv, dir + csv);

@@ -1,9 +1,12 @@
 using System;
 using System.Linq;
 using System.Numerics;
+using System.Threading.Tasks;
+using GalaxyMerge.Behaviours;
 using GalaxyMerge.Configs;
 using GalaxyMerge.Controllers;
 using GalaxyMerge.Managers;
+using GalaxyMerge.Model;
 using GalaxyMerge.Profile;
 using TMPro;
 using UnityEngine;
@@ -24,14 +27,7 @@ namespace GalaxyMerge.Tests
             WaveData.Data.WaveIndex = index < 0 ? waves.Count - 1 : index;
             WaveData.Data.NormalWaveMultiplier = normalStages;
             WaveData.Data.DifficultWaveMultiplier = difficultStages;
-            Add<EnemyController>();
-            var music = Add<MusicManager>();
-            Wire(music, "_source1", music.gameObject.AddComponent<AudioSource>());
-            Wire(music, "_source2", music.gameObject.AddComponent<AudioSource>());
-            var debug = Add<DebugDamageInfo>();
-            Wire(debug, "damageFormula", debug.gameObject.AddComponent<TextMeshProUGUI>());
-            var controller = Add<WaveController>();
-            controller.Init(null);
+            var controller = Waves();
 
             controller.StartNextWave();
 
@@ -42,8 +38,8 @@ namespace GalaxyMerge.Tests
             var factor = new BigInteger(Math.Pow(global.WaveMultiplier, normalStages)) * new BigInteger(Math.Pow(global.WaveMultiplierX, difficultStages));
             Assert.Equal(config.Hp.GetValue() * factor, wave.Hp);
             Assert.Equal(index < 0, wave.IsBoss);
-            Assert.Equal(config.Enemies.Length, wave.EnemiesAmount);
-            Assert.Equal(config.Enemies.Length, wave.EnemiesToSpawn.Count);
+            Assert.Equal(config.EnemiesAmount, wave.EnemiesAmount);
+            Assert.Equal(config.EnemiesAmount, wave.EnemiesToSpawn.Count);
             var average = wave.Hp / config.EnemiesAmount;
             foreach (var spawn in wave.EnemiesToSpawn)
             {
@@ -51,6 +47,56 @@ namespace GalaxyMerge.Tests
                 Assert.True(spawn.Hp >= average.MultiplyByFloat(EnemyConfigManager.Instance.GetById(spawn.Id).HpCoefficient));
             }
             Assert.Equal(wave.Hp, wave.EnemiesToSpawn.Aggregate(BigInteger.Zero, (sum, spawn) => sum + spawn.Hp));
+        }
+
+        // Five enemies of two kinds share 7 HP: every one spawns, and the leftover goes out 1 at a time.
+        [Fact]
+        public void MoreEnemiesThanKindsAndLittleHealthStillSplitInFull()
+        {
+            var config = WaveConfigManager.Instance.Items[0];
+            var (enemies, amount, hp) = (config.Enemies, config.EnemiesAmount, config.Hp);
+            (config.Enemies, config.EnemiesAmount, config.Hp) = (new[] { "small", "medium" }, 5, new SerializedBigInteger(7));
+            try
+            {
+                var controller = Waves();
+                Assert.True(Task.Run(controller.StartNextWave).Wait(5000));
+                Assert.Equal(5, controller.CurrentWave.EnemiesToSpawn.Count);
+                Assert.Equal(7, controller.CurrentWave.EnemiesToSpawn.Aggregate(BigInteger.Zero, (sum, spawn) => sum + spawn.Hp));
+            }
+            finally
+            {
+                (config.Enemies, config.EnemiesAmount, config.Hp) = (enemies, amount, hp);
+            }
+        }
+
+        // Past the last slot pattern, the enemies share its slots in turn.
+        [Fact]
+        public void MoreEnemiesThanPatternsShareTheLastPatternsSlots()
+        {
+            var controller = Add<EnemyController>();
+            var slots = new[] { Add<EnemySlot>(), Add<EnemySlot>() };
+            var one = Add<EnemySlotPattern>();
+            var two = Add<EnemySlotPattern>();
+            (one.Slots, two.Slots) = (new[] { slots[1] }, slots);
+            Wire(controller, "_slotPatterns", new[] { one, two });
+            controller.ActiveEnemies.AddRange(new[] { Add<EnemyBehaviour>(), Add<EnemyBehaviour>(), Add<EnemyBehaviour>() });
+
+            controller.AssignEnemySlots();
+
+            Assert.Equal(new[] { slots[0], slots[1], slots[0] }, controller.ActiveEnemies.Select(enemy => enemy.Slot));
+        }
+
+        private WaveController Waves()
+        {
+            Add<EnemyController>();
+            var music = Add<MusicManager>();
+            Wire(music, "_source1", music.gameObject.AddComponent<AudioSource>());
+            Wire(music, "_source2", music.gameObject.AddComponent<AudioSource>());
+            var debug = Add<DebugDamageInfo>();
+            Wire(debug, "damageFormula", debug.gameObject.AddComponent<TextMeshProUGUI>());
+            var controller = Add<WaveController>();
+            controller.Init(null);
+            return controller;
         }
     }
 }

@@ -144,7 +144,7 @@ namespace GalaxyMerge.Behaviours
             if (_topDownSpritesOrder.Length == 0)
             {
                 _topDownSpritesOrder = new[]
-                    {_topDownSpriteRenderer.GetComponentInChildren<SpriteRenderer>(), _topDownSpriteRenderer};
+                    {_topDownSpriteRenderer.GetComponentsInChildren<SpriteRenderer>().Skip(1).FirstOrDefault(), _topDownSpriteRenderer};
             }
 
             foreach (GunBehaviour gun in _guns)

@@ -62,18 +62,15 @@ namespace GalaxyMerge.Behaviours
             aX *= applySignX;
             aY *= applySignY;
 
-            while (t <= duration)
+            while (t <= 1f)
             {
-                // t is normalised, reaching 1 after about duration seconds, but the loop runs
-                // while t <= duration. For durations other than 1 the curve is therefore sampled
-                // past 1 or cut short.
+                // t is normalised, reaching 1 after about duration seconds.
                 t += Time.deltaTime / duration;
 
                 float dX = curve.Evaluate(t) * strength * aX;
                 float dY = curve.Evaluate(t) * strength * aY;
-                // The offset is applied around the world origin instead of _originalPos, and only
-                // z is kept.
-                Cam.Transform.position = new Vector3(dX, dY, Cam.Transform.position.z);
+                // The offset is applied around _originalPos; z is kept.
+                Cam.Transform.position = new Vector3(_originalPos.x + dX, _originalPos.y + dY, Cam.Transform.position.z);
                 yield return null;
             }
 

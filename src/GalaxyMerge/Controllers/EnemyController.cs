@@ -169,13 +169,13 @@ namespace GalaxyMerge.Controllers
 
             // The slot pattern is chosen by how many enemies are active, so three enemies use
             // _slotPatterns[2] and fill its slots 0 to 2. Pattern i must hold at least i + 1
-            // slots.
-            var slotPattern = _slotPatterns[patternIndex];
+            // slots; past the last pattern, its slots are shared in turn.
+            var slotPattern = _slotPatterns[System.Math.Min(patternIndex, _slotPatterns.Length - 1)];
 
             for (var i = 0; i < _activeEnemies.Count; i++)
             {
                 var enemy = _activeEnemies[i];
-                enemy.Slot = slotPattern.Slots[i];
+                enemy.Slot = slotPattern.Slots[i % slotPattern.Slots.Length];
                 enemy.Slot.Enemy = enemy;
             }
         }

@@ -21,7 +21,10 @@ namespace GalaxyMerge.Controllers
         {
             var projectile = PickFromPool(config);
             projectile.Launch(position, velocity);
-            _activeProjectiles.Add(projectile);
+            if (!_activeProjectiles.Contains(projectile))
+            {
+                _activeProjectiles.Add(projectile);
+            }
             return projectile;
         }
 

@@ -266,14 +266,12 @@ namespace GalaxyMerge.Controllers
 
         private void FindListeners()
         {
-            // Only active objects are found. AddListener drops duplicates, since several
-            // behaviours on one object return the same component.
+            // Only active objects are found. Each behaviour that is a listener is added once.
             var allMBs = FindObjectsOfType<MonoBehaviour>();
 
             foreach (var behaviour in allMBs)
             {
-                var gcListener = behaviour.GetComponent<IGlobalControllerListener>();
-                if (gcListener != null)
+                if (behaviour is IGlobalControllerListener gcListener)
                 {
                     AddListener(gcListener);
                 }

@@ -24,7 +24,11 @@ namespace GalaxyMerge.Controllers
         public ProjectileBehaviour PickProjectile(ProjectileConfig config)
         {
             var behaviour = PickFromPool(config);
-            _activeProjectiles.Add(behaviour);
+            // One returned to the pool since the last sweep may still be listed.
+            if (!_activeProjectiles.Contains(behaviour))
+            {
+                _activeProjectiles.Add(behaviour);
+            }
             return behaviour;
         }
 

@@ -240,9 +240,7 @@ namespace GalaxyMerge.Controllers
                     yield return null;
                 }
 
-                // The repeat always passes no arrow flag, so an arrow shown on the first pass
-                // stays in its last state.
-                _fingerRoutine = StartCoroutine(FingerDragAnim(duration, repeat));
+                _fingerRoutine = StartCoroutine(FingerDragAnim(duration, repeat, showArrow));
             }
         }
 

@@ -135,9 +135,9 @@ namespace GalaxyMerge.Controllers
             // Per-enemy share of the wave health, e.g. 1000 over 10 enemies is 100; throws if
             // EnemiesAmount is zero.
             _averageHp = remainingHp / currentConfig.EnemiesAmount;
-            // Spawns one entry per configured enemy id that was found, each getting the average
+            // Spawns EnemiesAmount entries of random found enemy ids, each getting the average
             // times its coefficient.
-            while (_currentWave.EnemiesToSpawn.Count < _enemyConfigsBuffer.Count)
+            while (_currentWave.EnemiesToSpawn.Count < currentConfig.EnemiesAmount)
             {
                 var config = _enemyConfigsBuffer.Random();
                 var spawn = _enemySpawnPool.Pick();
@@ -147,13 +147,13 @@ namespace GalaxyMerge.Controllers
                 _currentWave.EnemiesToSpawn.Add(spawn);
             }
 
-            // Any health left is handed out in chunks of half the average to random enemies, e.g.
-            // 250 left with average 100 gives 50, 50, 50, 50, 50. If the first pass overspent,
-            // nothing is added.
+            // Any health left is handed out in chunks of half the average (at least 1) to random
+            // enemies, e.g. 250 left with average 100 gives 50, 50, 50, 50, 50. If the first pass
+            // overspent, nothing is added.
             while (remainingHp > 0)
             {
                 var random = _currentWave.EnemiesToSpawn.Random();
-                var toSpawn = _averageHp / 2;
+                var toSpawn = BigInteger.Max(_averageHp / 2, BigInteger.One);
                 if (toSpawn > remainingHp)
                     toSpawn = remainingHp;
                 random.Hp += toSpawn;

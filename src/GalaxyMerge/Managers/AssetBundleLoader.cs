@@ -18,7 +18,7 @@ namespace GalaxyMerge.Managers
         [SerializeField] private string _localResourcesPath;
 
         private AssetBundle _bundle;
-        private UnityEngine.Object[] _objects;
+        private UnityEngine.Object[] _objects = Array.Empty<UnityEngine.Object>();
 
         private Action _onLoadCallback;
         public bool IsLoaded { get; private set; }
@@ -56,17 +56,15 @@ namespace GalaxyMerge.Managers
                     break;
                 
                 case LoadType.Url:
-                    // A null bundle calls nothing, so the loader stays unloaded and the caller is
-                    // never told.
+                    // A null bundle leaves the loader unloaded; the caller is told either way.
                     SwiftRoutine.DownloadAssetBundle(_path, bundle =>
                     {
                         if (bundle != null)
                         {
                             IsLoaded = true;
-                            _onLoadCallback();
                             _bundle = bundle;
                         }
-                        
+                        _onLoadCallback();
                     });
                     break;
             }

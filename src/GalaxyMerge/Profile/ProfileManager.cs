@@ -51,9 +51,9 @@ namespace GalaxyMerge.Profile
             NotificationData.Reset();
             ManualFlightData.Reset();
             DamageBoosterData.Reset();
-            // Reset saves nothing while TutorialData.Step is 7 or lower, so in that case only this
-            // final Save writes.
+            // Reset and ShopData.Save write nothing while TutorialData.Step is 7 or lower.
             ShopData.Data.Gold = GlobalConfigManager.Main.StartGold;
+            ShopData.Save();
             Save();
         }
 

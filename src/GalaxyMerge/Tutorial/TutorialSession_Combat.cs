@@ -17,6 +17,7 @@ namespace GalaxyMerge.Tutorial
     public class TutorialStep6 : TutorialStep
     {
         private bool completed;
+        private AircraftConfig _config;
 
         public override void OnStepStart()
         {
@@ -33,8 +34,8 @@ namespace GalaxyMerge.Tutorial
 
             // Adds one free aircraft at the current highest level; CompleteStep takes it back, so
             // the two must stay paired.
-            AircraftConfig config = AircraftConfigManager.Instance.GetByLevel(ShopData.Data.HighestAircraftLevel);
-            config.FreeAircraft++;
+            _config = AircraftConfigManager.Instance.GetByLevel(ShopData.Data.HighestAircraftLevel);
+            _config.FreeAircraft++;
         }
 
         /// <summary>
@@ -49,10 +50,7 @@ namespace GalaxyMerge.Tutorial
 
             SwiftMerger.MergeController.Instance.CanDrag = false;
 
-            // Re-reads HighestAircraftLevel, so if the drop raised it this decrements a different
-            // config than OnStepStart incremented.
-            AircraftConfig config = AircraftConfigManager.Instance.GetByLevel(ShopData.Data.HighestAircraftLevel);
-            config.FreeAircraft--;
+            _config.FreeAircraft--;
         }
 
         /// <summary>
@@ -136,8 +134,8 @@ namespace GalaxyMerge.Tutorial
             SwiftMerger.MergeController.Instance.CanBuySuggested = false;
             SwiftMerger.MergeController.Instance.CanDrag = true;
             WaveController.Instance.CanSpawnWave = false;
-            // If several boxes are active, each gets a handler and a finger animation, but only
-            // the last is kept in _aircraft for unsubscribing.
+            // If several boxes are active, each gets a handler and a finger animation; the first
+            // box opened completes the step and every handler is removed.
             foreach (var aircraft in AircraftController.Instance.Aircrafts)
             {
                 if (aircraft.BoxIsActive())
@@ -151,7 +149,10 @@ namespace GalaxyMerge.Tutorial
 
         private void CompleteStep()
         {
-            _aircraft.OnBoxOpened -= CompleteStep;
+            foreach (var aircraft in AircraftController.Instance.Aircrafts)
+            {
+                aircraft.OnBoxOpened -= CompleteStep;
+            }
             completed = true;
             TutorialController.Instance.StopFingerAnim();
         }

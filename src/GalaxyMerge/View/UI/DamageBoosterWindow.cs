@@ -152,7 +152,8 @@ namespace GalaxyMerge.View.UI
             // Remembered until hide, so the multiplier message appears once per visit, after the
             // window closes.
             _timeAdded = true;
-            StartCoroutine(AddTimeCoroutine(timeToAdd));
+            // Runs on the manager, so closing the window mid-animation still adds and saves it all.
+            DamageBoosterManager.Instance.StartCoroutine(AddTimeCoroutine(timeToAdd));
         }
 
         protected override void OnHide()
@@ -192,8 +193,6 @@ namespace GalaxyMerge.View.UI
 
                 yield return null;
             }
-            // Saved only after the loop; hiding the window stops this coroutine, leaving the added
-            // time unsaved here.
             DamageBoosterManager.Instance.SaveProfile();
 
             yield return new WaitForSeconds(0.5f);

@@ -122,8 +122,7 @@ namespace GalaxyMerge.View.UI
             string email = "support@mergestudio.example";
             string subject = "Galaxy Merge Feedback";
             string body = string.Empty;
-            // Subject and body are inserted without URL encoding.
-            Application.OpenURL("mailto:" + email + "?subject=" + subject + "&body=" + body);
+            Application.OpenURL("mailto:" + email + "?subject=" + System.Uri.EscapeDataString(subject) + "&body=" + System.Uri.EscapeDataString(body));
         }
 
         public void ToggleMusic()

@@ -78,9 +78,7 @@ namespace GalaxyMerge.View.UI {
             }
 
             float spacing = _layoutGroup ? _layoutGroup.spacing : 0;
-            // Height uses the config count for items but the pool size for spacing, so spacing
-            // grows with the largest list ever shown.
-            _container.sizeDelta = new Vector2(_container.sizeDelta.x, configs.Count * itemHeight + spacing * _items.Count);
+            _container.sizeDelta = new Vector2(_container.sizeDelta.x, configs.Count * itemHeight + spacing * configs.Count);
 
             OnSetUpDone();
         }

@@ -48,7 +48,6 @@ namespace GalaxyMerge.View.UI {
             float itemHeight = _itemPrefab.Rect.rect.height;
             List<T> configs = GetConfigs();
         
-            // Unlike ShopWindow, pooled views beyond the config count are not deactivated.
             for (int i = 0; i < configs.Count; i++)
             {
                 T config = configs[i];
@@ -71,8 +70,14 @@ namespace GalaxyMerge.View.UI {
                 item.SetUp(config);
             }
 
+            // Pooled views beyond the config count are hidden.
+            for (int i = configs.Count; i < _items.Count; i++)
+            {
+                _items[i].gameObject.SetActive(false);
+            }
+
             float spacing = _layoutGroup ? _layoutGroup.spacing : 0;
-            _container.sizeDelta = new Vector2(_container.sizeDelta.x, configs.Count * itemHeight + spacing * _items.Count);
+            _container.sizeDelta = new Vector2(_container.sizeDelta.x, configs.Count * itemHeight + spacing * configs.Count);
 
             // Until the first SetItems, the periodic refresh only checks free items.
             _itemsWereSet = true;
