@@ -125,13 +125,13 @@ public static class Extensions {
         var thousandsCount = Mathf.CeilToInt(strLen / 3f);
         var first          = str.Substring(0, idx);
         var second         = str.Substring(idx, 1);
-        var sectionCount   = int.Parse(second);
+        var firstDecimal   = int.Parse(second);
 
         string st;
         if (addPlus) {
-            st = sectionCount == 0 ? "+" + first + GetStringModifier(thousandsCount) : "+" + first + "," + second + GetStringModifier(thousandsCount);
+            st = firstDecimal == 0 ? "+" + first + GetStringModifier(thousandsCount) : "+" + first + "," + second + GetStringModifier(thousandsCount);
         } else {
-            st = sectionCount == 0 ? first + GetStringModifier(thousandsCount) : first + "," + second + GetStringModifier(thousandsCount);
+            st = firstDecimal == 0 ? first + GetStringModifier(thousandsCount) : first + "," + second + GetStringModifier(thousandsCount);
         }
 
         if (!addPlus) {
@@ -173,13 +173,13 @@ public static class Extensions {
         var thousandsCount = Mathf.CeilToInt(strLen / 3f);
         var first          = str.Substring(0, idx);
         var second         = str.Substring(idx, 1);
-        var sectionCount   = int.Parse(second);
+        var firstDecimal   = int.Parse(second);
 
         string st;
         if (addPlus) {
-            st = sectionCount == 0 ? "+" + first + GetStringModifier(thousandsCount) : "+" + first + "," + second + GetStringModifier(thousandsCount);
+            st = firstDecimal == 0 ? "+" + first + GetStringModifier(thousandsCount) : "+" + first + "," + second + GetStringModifier(thousandsCount);
         } else {
-            st = sectionCount == 0 ? first + GetStringModifier(thousandsCount) : first + "," + second + GetStringModifier(thousandsCount);
+            st = firstDecimal == 0 ? first + GetStringModifier(thousandsCount) : first + "," + second + GetStringModifier(thousandsCount);
         }
 
         if (!addPlus) {
@@ -219,9 +219,9 @@ public static class Extensions {
         var thousandsCount = Mathf.CeilToInt(strLen / 3f);
         var first          = str.Substring(0, idx);
         var second         = str.Substring(idx, 1);
-        var sectionCount   = int.Parse(second);
+        var firstDecimal   = int.Parse(second);
 
-        var st = sectionCount == 0 ? first + ",0" + GetStringModifier(thousandsCount) : first + "," + second + GetStringModifier(thousandsCount);
+        var st = firstDecimal == 0 ? first + ",0" + GetStringModifier(thousandsCount) : first + "," + second + GetStringModifier(thousandsCount);
         CachedFracturedBigIntegers.Add(value, st);
         return st;
     }

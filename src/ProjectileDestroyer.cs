@@ -9,16 +9,16 @@ using UnityEngine;
 /// </summary>
 public class ProjectileDestroyer : MonoBehaviour {
     private void OnTriggerEnter2D(Collider2D other) {
-        var shp = other.GetComponent<ProjectileBehaviour>();
-        if (shp) {
-            shp.ReturnToPool();
-            SingletonBehaviour<ProjectileController>.Instance.DestroyProjectile(shp);
+        var projectile = other.GetComponent<ProjectileBehaviour>();
+        if (projectile) {
+            projectile.ReturnToPool();
+            SingletonBehaviour<ProjectileController>.Instance.DestroyProjectile(projectile);
         }
 
-        var shpEnemy = other.GetComponent<EnemyProjectileBehaviour>();
-        if (shpEnemy) {
-            shpEnemy.ReturnToPool();
-            SingletonBehaviour<EnemyProjectileController>.Instance.DestroyProjectile(shpEnemy);
+        var enemyProjectile = other.GetComponent<EnemyProjectileBehaviour>();
+        if (enemyProjectile) {
+            enemyProjectile.ReturnToPool();
+            SingletonBehaviour<EnemyProjectileController>.Instance.DestroyProjectile(enemyProjectile);
         }
     }
 }

@@ -22,7 +22,7 @@ namespace GalaxyMerge.Behaviours
     /// </summary>
     public class AircraftBehaviour : PooledBehaviour<AircraftConfig>, IMergeItem
     {
-        public Action<AircraftAction> OnAricraftActionChanged;
+        public Action<AircraftAction> OnAircraftActionChanged;
         public Action OnBoxOpened;
 
         [SerializeField] private SpriteRenderer _mainSpriteRenderer;
@@ -173,7 +173,7 @@ namespace GalaxyMerge.Behaviours
         public void SetAction(AircraftAction action)
         {
             CurrentAction = action;
-            OnAricraftActionChanged?.Invoke(action);
+            OnAircraftActionChanged?.Invoke(action);
 
             switch (action)
             {

@@ -65,55 +65,55 @@ namespace GalaxyMerge.Controllers
         
         public void SpawnEnemy(EnemySpawn spawn)
         {
-            var pickFromPool = PickFromPool(EnemyConfigManager.Instance.GetById(spawn.Id));
-            pickFromPool.IsMoving = true;
+            var enemy = PickFromPool(EnemyConfigManager.Instance.GetById(spawn.Id));
+            enemy.IsMoving = true;
             if (SingletonBehaviour<WaveController>.Instance.CurrentWave != null &&
                 SingletonBehaviour<WaveController>.Instance.CurrentWave.IsBoss)
             {
-                pickFromPool.CachedTransform.position = new Vector3(0f, -12, 0f);
+                enemy.CachedTransform.position = new Vector3(0f, -12, 0f);
             }
             else
             {
                 // The integer Random.Range excludes its maximum, so x is a whole number from -10
                 // to 9. Bosses instead enter from below.
-                pickFromPool.CachedTransform.position = new Vector3(Random.Range(-10, 10), 12f, 0f);
+                enemy.CachedTransform.position = new Vector3(Random.Range(-10, 10), 12f, 0f);
             }
-            pickFromPool.Hp = spawn.Hp;
-            pickFromPool.CurrentHp = pickFromPool.Hp;
+            enemy.Hp = spawn.Hp;
+            enemy.CurrentHp = enemy.Hp;
             
-            pickFromPool.Body.velocity = Vector2.down * 20f;
+            enemy.Body.velocity = Vector2.down * 20f;
             
-            _activeEnemies.Add(pickFromPool);
+            _activeEnemies.Add(enemy);
 
             // Every spawn moves all enemies to new slots, because the pattern depends on the
             // count.
             AssignEnemySlots();
-            pickFromPool.SetOrder(_activeEnemies.Count + 1);
-            string s;
+            enemy.SetOrder(_activeEnemies.Count + 1);
+            string skinId;
             switch (spawn.Id)
             {
                 case "boss":
-                    s = SingletonBehaviour<EnemyVisualController>.Instance.EnemyVisualPatterns[currentStage].Boss;
+                    skinId = SingletonBehaviour<EnemyVisualController>.Instance.EnemyVisualPatterns[currentStage].Boss;
                     break;
                 case "big":
-                    s = SingletonBehaviour<EnemyVisualController>.Instance.EnemyVisualPatterns[currentStage].Big;
+                    skinId = SingletonBehaviour<EnemyVisualController>.Instance.EnemyVisualPatterns[currentStage].Big;
                     break;
                 case "medium":
-                    s = SingletonBehaviour<EnemyVisualController>.Instance.EnemyVisualPatterns[currentStage].Medium;
+                    skinId = SingletonBehaviour<EnemyVisualController>.Instance.EnemyVisualPatterns[currentStage].Medium;
                     break;
                 // Any id other than boss, big or medium gets the small skin.
                 default:
-                    s = SingletonBehaviour<EnemyVisualController>.Instance.EnemyVisualPatterns[currentStage].Small;
+                    skinId = SingletonBehaviour<EnemyVisualController>.Instance.EnemyVisualPatterns[currentStage].Small;
                     break;
             }
-            pickFromPool.VisualBehaviour =
-                SingletonBehaviour<EnemyVisualController>.Instance.PickSkin(s);
-            Debug.Log("picked skinId: " + s);
-            pickFromPool.VisualBehaviour.transform.SetParent(pickFromPool.transform);
-            pickFromPool.VisualBehaviour.transform.localPosition = Vector3.zero;
-            pickFromPool.VisualBehaviour.transform.localScale = Vector3.one;
+            enemy.VisualBehaviour =
+                SingletonBehaviour<EnemyVisualController>.Instance.PickSkin(skinId);
+            Debug.Log("picked skinId: " + skinId);
+            enemy.VisualBehaviour.transform.SetParent(enemy.transform);
+            enemy.VisualBehaviour.transform.localPosition = Vector3.zero;
+            enemy.VisualBehaviour.transform.localScale = Vector3.one;
             
-            OnEnemySpawned?.Invoke(pickFromPool);
+            OnEnemySpawned?.Invoke(enemy);
         }
 
         public EnemyBehaviour RaycastClosestEnemy(Vector2 origin, Vector2 dir, out RaycastHit2D hit)

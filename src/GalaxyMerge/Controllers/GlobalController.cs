@@ -267,9 +267,9 @@ namespace GalaxyMerge.Controllers
         private void FindListeners()
         {
             // Only active objects are found. Each behaviour that is a listener is added once.
-            var allMBs = FindObjectsOfType<MonoBehaviour>();
+            var behaviours = FindObjectsOfType<MonoBehaviour>();
 
-            foreach (var behaviour in allMBs)
+            foreach (var behaviour in behaviours)
             {
                 if (behaviour is IGlobalControllerListener gcListener)
                 {

@@ -78,8 +78,8 @@ namespace GalaxyMerge.Controllers
                 text.Timer -= dt;
                 // Goes from 1 down to 0 over the lifetime, so the alpha curve is read backwards in
                 // time: at 0.3 s left of 1 s the curve is sampled at 0.3.
-                var elapsed = (text.Timer / text.Duration);
-                text.Text.color = text.Text.color.SetAlpha(_alphaCurve.Evaluate(elapsed));
+                var remaining = text.Timer / text.Duration;
+                text.Text.color = text.Text.color.SetAlpha(_alphaCurve.Evaluate(remaining));
                 if (text.Timer <= 0)
                 {
                     dirty = true;

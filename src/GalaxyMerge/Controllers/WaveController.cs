@@ -82,11 +82,11 @@ namespace GalaxyMerge.Controllers
 
             // Health grows as a power per stage counter; the two counters use separate bases and
             // are multiplied together.
-            var waveM = new BigInteger(Math.Pow(GlobalConfigManager.Main.WaveMultiplier, WaveData.Data.NormalWaveMultiplier));
-            var waveM2 = new BigInteger(Math.Pow(GlobalConfigManager.Main.WaveMultiplierX, WaveData.Data.DifficultWaveMultiplier));
+            var normalMultiplier = new BigInteger(Math.Pow(GlobalConfigManager.Main.WaveMultiplier, WaveData.Data.NormalWaveMultiplier));
+            var difficultMultiplier = new BigInteger(Math.Pow(GlobalConfigManager.Main.WaveMultiplierX, WaveData.Data.DifficultWaveMultiplier));
 
-            var mult = waveM * waveM2;
-            Debug.Log(waveM + "*" + waveM2 + "=" + mult);
+            var mult = normalMultiplier * difficultMultiplier;
+            Debug.Log(normalMultiplier + "*" + difficultMultiplier + "=" + mult);
 
 
             // Truncation to BigInteger can give zero for a base below 1, so the multiplier is
@@ -128,7 +128,7 @@ namespace GalaxyMerge.Controllers
                 _enemyConfigsBuffer.Add(config);
             }
             
-            DebugDamageInfo.Instance.SetFormula(currentConfig.Hp.GetValue().ToPrettyString(),waveM,waveM2,_currentWave.Hp.ToPrettyString());
+            DebugDamageInfo.Instance.SetFormula(currentConfig.Hp.GetValue().ToPrettyString(),normalMultiplier,difficultMultiplier,_currentWave.Hp.ToPrettyString());
 
             var remainingHp = _currentWave.Hp;
             
@@ -152,12 +152,12 @@ namespace GalaxyMerge.Controllers
             // overspent, nothing is added.
             while (remainingHp > 0)
             {
-                var random = _currentWave.EnemiesToSpawn.Random();
-                var toSpawn = BigInteger.Max(_averageHp / 2, BigInteger.One);
-                if (toSpawn > remainingHp)
-                    toSpawn = remainingHp;
-                random.Hp += toSpawn;
-                remainingHp -= toSpawn;
+                var spawn = _currentWave.EnemiesToSpawn.Random();
+                var chunk = BigInteger.Max(_averageHp / 2, BigInteger.One);
+                if (chunk > remainingHp)
+                    chunk = remainingHp;
+                spawn.Hp += chunk;
+                remainingHp -= chunk;
             }
 
             // The real count of spawns replaces the config amount, so progress and completion

@@ -31,7 +31,7 @@ namespace GalaxyMerge.Managers
             {
                 CurrentTime -= Time.deltaTime;
                 
-                bool typa = GlobalData.IsAnyOfferPurchased();
+                bool offerPurchased = GlobalData.IsAnyOfferPurchased();
                 
                 OnDamageBoosterTimeChange?.Invoke();
 
@@ -39,18 +39,18 @@ namespace GalaxyMerge.Managers
                 // DamageBoosterMultiplyTime it goes one step higher, and below it steps back.
                 if (CurrentMultiplier == 1)
                 {
-                    CurrentMultiplier = typa ? 3 : 2;
+                    CurrentMultiplier = offerPurchased ? 3 : 2;
                     OnDamageBoosterUpdated?.Invoke();
                 } else if (CurrentTime > GlobalConfigManager.Main.DamageBoosterMultiplyTime
-                    && (CurrentMultiplier == 2  && !typa 
-                        || typa && CurrentMultiplier == 3))
+                    && (CurrentMultiplier == 2  && !offerPurchased 
+                        || offerPurchased && CurrentMultiplier == 3))
                 {
-                    CurrentMultiplier = typa ? 4 : 3;
+                    CurrentMultiplier = offerPurchased ? 4 : 3;
                     OnDamageBoosterUpdated?.Invoke();
                 } else if (CurrentTime < GlobalConfigManager.Main.DamageBoosterMultiplyTime && 
-                    (CurrentMultiplier == 3 && !typa || typa && CurrentMultiplier == 4))
+                    (CurrentMultiplier == 3 && !offerPurchased || offerPurchased && CurrentMultiplier == 4))
                 {
-                    CurrentMultiplier = typa ? 3 : 2;
+                    CurrentMultiplier = offerPurchased ? 3 : 2;
                     OnDamageBoosterUpdated?.Invoke();
                 }
             }

@@ -56,31 +56,31 @@ namespace GalaxyMerge.Profile
             var discount = UpgradeData.GetCurrentMultiplier(
                 UpgradeConfigManager.Instance.GetByType(UpgradeType.AircraftGoldDiscount));
             var priceData = GetAircraftPriceData(config.Level);
-            var priceWithouDiscount = config.GoldPrice.GetValue().MultiplyByFloat(Mathf.Pow(config.PriceMultiplier, priceData.CurrentUpgradeLevel), 1000);
+            var priceWithoutDiscount = config.GoldPrice.GetValue().MultiplyByFloat(Mathf.Pow(config.PriceMultiplier, priceData.CurrentUpgradeLevel), 1000);
 
-            var price = priceWithouDiscount;
+            var price = priceWithoutDiscount;
             if (priceData.CurrentUpgradeLevel != 0)
             {
                 // A zero base price at a non-zero upgrade level returns 1 without applying any
                 // discount.
                 if(price == 0) return 1;
                 
-                price -= priceWithouDiscount.MultiplyByFloat(discount, 1000);
+                price -= priceWithoutDiscount.MultiplyByFloat(discount, 1000);
                 var boosterDiscountConfigs = BoosterController.Instance.GetActiveBoosters(BoosterType.AircraftGoldDiscount);
                 foreach (var boosterConfig in boosterDiscountConfigs)
                 {
-                    price -= priceWithouDiscount.MultiplyByFloat(boosterConfig.Value, 1000);
+                    price -= priceWithoutDiscount.MultiplyByFloat(boosterConfig.Value, 1000);
                 }
         
                 // Stacked discounts can exceed the price, so the result is clamped to at least 1.
                 return BigInteger.Max(price, BigInteger.One);
             }
 
-            price -= priceWithouDiscount.MultiplyByFloat(discount, 1000);
+            price -= priceWithoutDiscount.MultiplyByFloat(discount, 1000);
             var boosterDiscountConfigs2 = BoosterController.Instance.GetActiveBoosters(BoosterType.AircraftGoldDiscount);
             foreach (var boosterConfig in boosterDiscountConfigs2)
             {
-                price -= priceWithouDiscount.MultiplyByFloat(boosterConfig.Value, 1000);
+                price -= priceWithoutDiscount.MultiplyByFloat(boosterConfig.Value, 1000);
             }
         
             return BigInteger.Max(price, BigInteger.One);

@@ -146,32 +146,32 @@ namespace GalaxyMerge.Profile
     }
 
     /// <summary>
-    /// Typed access to one stored node: T is its data container and T1 the node class itself, which
-    /// supplies the defaults.
+    /// Typed access to one stored node: TContainer is its data container and TSelf the node class
+    /// itself, which supplies the defaults.
     /// </summary>
-    public abstract class ProfileNode<T, T1> where T : class, new() where T1 : ProfileNode<T, T1>, new()
+    public abstract class ProfileNode<TContainer, TSelf> where TContainer : class, new() where TSelf : ProfileNode<TContainer, TSelf>, new()
     {
-        private static T1 _instance;
-        private static T _data;
+        private static TSelf _instance;
+        private static TContainer _data;
 
-        public abstract T GetDefaultData();
+        public abstract TContainer GetDefaultData();
 
         /// <summary>
         /// The first access stores the defaults when nothing was saved, but that write reaches
         /// PlayerPrefs only on ProfileManager.Save.
         /// </summary>
-        public static T Data
+        public static TContainer Data
         {
             get
             {
-                if (_instance == null) _instance = new T1();
+                if (_instance == null) _instance = new TSelf();
                 if (_data == null)
                 {
-                    _data = ProfileManager.GetNode<T>();
+                    _data = ProfileManager.GetNode<TContainer>();
                     if (_data == null)
                     {
                         _data = _instance.GetDefaultData();
-                        Debug.Log("Creating default node: " + typeof(T).Name);
+                        Debug.Log("Creating default node: " + typeof(TContainer).Name);
                         ProfileManager.SaveNode(_data);
                     }
 
@@ -187,7 +187,7 @@ namespace GalaxyMerge.Profile
         /// </summary>
         public static void Reset()
         {
-            if (_instance == null) _instance = new T1();
+            if (_instance == null) _instance = new TSelf();
             _data = _instance.GetDefaultData();
             Save();
         }

@@ -76,12 +76,12 @@ namespace GalaxyMerge.View.UI
                 case RewardType.Box:
                     // Looks up the free aircraft level tied to the highest owned level, then uses
                     // that level's config for the box contents.
-                    var currentMaxLevel = AircraftConfigManager.Instance.GetByLevel(ProfileNode<ShopData.ShopDataContainer, ShopData>.Data.HighestAircraftLevel).FreeAircraft;
-                    var currentAirctaftConfig = AircraftConfigManager.Instance.GetByLevel(currentMaxLevel);
+                    var freeLevel = AircraftConfigManager.Instance.GetByLevel(ProfileNode<ShopData.ShopDataContainer, ShopData>.Data.HighestAircraftLevel).FreeAircraft;
+                    var freeAircraftConfig = AircraftConfigManager.Instance.GetByLevel(freeLevel);
                     var boxConfig = BoxConfigManager.Instance.GetById(_config.RewardId);
                     // Amount is a float in config and is rounded up. For example, 1.2 gives 2
                     // boxes.
-                    AircraftController.Instance.AddAircraftToEmptySlot(currentAirctaftConfig, true, boxConfig, Mathf.CeilToInt(_config.Amount));
+                    AircraftController.Instance.AddAircraftToEmptySlot(freeAircraftConfig, true, boxConfig, Mathf.CeilToInt(_config.Amount));
                     break;
 
                 case RewardType.Gems:

@@ -48,7 +48,7 @@ namespace GalaxyMerge.View.UI
         /// The bar treats this many seconds as full, so fillAmount is remaining time divided by it;
         /// Init overwrites it from config.
         /// </summary>
-        private float x3start = 120f;
+        private float _fullBarTime = 120f;
         #endregion
 
         #region Private
@@ -69,7 +69,7 @@ namespace GalaxyMerge.View.UI
             // made by AddTimeCoroutine.
             DamageBoosterManager.Instance.OnDamageBoosterTimeChange += FillBar;
 
-            x3start = SheetSingleton<GlobalConfig, GlobalConfigManager>.Main.DamageBoosterMultiplyTime;
+            _fullBarTime = SheetSingleton<GlobalConfig, GlobalConfigManager>.Main.DamageBoosterMultiplyTime;
             _timer.text = "0:00";
 
             _gemPrice.text = SheetSingleton<GlobalConfig, GlobalConfigManager>.Main.DamageBoosterGemPrice.ToString();
@@ -90,21 +90,21 @@ namespace GalaxyMerge.View.UI
         {
 
             float time = DamageBoosterManager.Instance.CurrentTime;
-            _damageBar.fillAmount = time / x3start;
+            _damageBar.fillAmount = time / _fullBarTime;
             // Rounding up keeps the timer at 0:01 until the time really runs out; for 61.2 seconds
             // this gives 62, shown as 1:02.
             int totalSeconds = Mathf.CeilToInt(time);
-            int timeInt = totalSeconds / 60;
+            int minutes = totalSeconds / 60;
 
             int seconds = totalSeconds % 60;
 
             if (seconds >= 10)
             {
-                _timer.text = $"{timeInt}:{seconds}";
+                _timer.text = $"{minutes}:{seconds}";
             }
             else
             {
-                _timer.text = $"{timeInt}:0{seconds}";
+                _timer.text = $"{minutes}:0{seconds}";
             }
             // Negative or zero time would otherwise print as "0:0-1" or similar, so it is pinned
             // to 0:00.
@@ -175,9 +175,9 @@ namespace GalaxyMerge.View.UI
         {
             float value = DamageBoosterManager.Instance.CurrentTime;
 
-            var timeToAddTemp = timeToAdd;
+            var timeLeftToAdd = timeToAdd;
 
-            while (timeToAddTemp > 0f)
+            while (timeLeftToAdd > 0f)
             {
                 
                 // The last frame can overshoot, so slightly more than timeToAdd may be added; with
@@ -185,10 +185,10 @@ namespace GalaxyMerge.View.UI
                 // difference times 60.
                 value += timeToAdd * Time.deltaTime;
                 DamageBoosterManager.Instance.CurrentTime += timeToAdd * Time.deltaTime;
-                timeToAddTemp -= timeToAdd * Time.deltaTime;
+                timeLeftToAdd -= timeToAdd * Time.deltaTime;
 
 
-                _damageBar.fillAmount = value / x3start;
+                _damageBar.fillAmount = value / _fullBarTime;
 
 
                 yield return null;

@@ -35,17 +35,17 @@ namespace GalaxyMerge.View.UI
             Parallax.Instance.OnPlanetsDisappear += Show;
         }
         /// <summary>
-        /// Despite its name, false hides or disables every listed button; the IAP and time-warp
-        /// buttons are made non-interactable rather than hidden.
+        /// False hides or disables every listed button; the IAP and time-warp buttons are made
+        /// non-interactable rather than hidden.
         /// </summary>
-        public void EnableAllButtons(bool locked)
+        public void EnableAllButtons(bool enable)
         {
-            DamageBoosterButton.gameObject.SetActive(locked);
-            ShopButton.gameObject.SetActive(locked);
-            InappsButton.interactable = locked;
-            TimewarpButton.interactable = locked;
-            HidehangarButton.gameObject.SetActive(locked);
-            DailyLoginButton.gameObject.SetActive(locked);
+            DamageBoosterButton.gameObject.SetActive(enable);
+            ShopButton.gameObject.SetActive(enable);
+            InappsButton.interactable = enable;
+            TimewarpButton.interactable = enable;
+            HidehangarButton.gameObject.SetActive(enable);
+            DailyLoginButton.gameObject.SetActive(enable);
         }
         /// <summary>
         /// Every argument defaults to false, so a call that leaves one out turns that button off;

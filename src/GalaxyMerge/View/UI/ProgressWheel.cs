@@ -35,13 +35,13 @@ namespace GalaxyMerge.View.UI
             _items = new ProgressWheelItem[_amount];
             for (int i = 0; i < _amount; i++)
             {
-                ProgressWheelItem obj = Instantiate(_itemPrefab);
-                obj.Init();
-                obj.transform.SetParent(transform);
-                obj.SetAlpha(0);
-                obj.transform.localPosition = new Vector3(0, i * _gap);
-                obj.YPos = obj.transform.localPosition.y;
-                _items[i] = obj;
+                ProgressWheelItem item = Instantiate(_itemPrefab);
+                item.Init();
+                item.transform.SetParent(transform);
+                item.SetAlpha(0);
+                item.transform.localPosition = new Vector3(0, i * _gap);
+                item.YPos = item.transform.localPosition.y;
+                _items[i] = item;
             }
 
             foreach (var item in _items)
@@ -108,10 +108,10 @@ namespace GalaxyMerge.View.UI
         /// </summary>
         IEnumerator StopWaveEffect()
         {
-            var tmr = 0f;
-            while(tmr < 1.5f)
+            var timer = 0f;
+            while(timer < 1.5f)
             {
-                tmr += Time.deltaTime;
+                timer += Time.deltaTime;
                 yield return null;
             }
             _newWaveEffect.Stop(true);

@@ -70,12 +70,12 @@ namespace GalaxyMerge.View.UI
            _goldText.text = _pendingGoldPrize.ToPrettyString();
             _priceText.text = SwiftPurchaser.Instance.GetPriceString(this); 
            
-            var count = SwiftPurchaser.Instance.GetPrice(this);
+            var price = SwiftPurchaser.Instance.GetPrice(this);
             // Strips digits and separators to keep only the currency symbols for the old price.
-            string digit = Regex.Replace(_priceText.text, "[0-9.,]", "");
+            string currencySymbol = Regex.Replace(_priceText.text, "[0-9.,]", "");
             // Old price is the real price divided by 0.25; 4.99 shows as 19.96.
-            var price = count / (1 - _discount);
-            _priceBeforeDiscount.text = digit + price.ToString("0.00");
+            var priceBeforeDiscount = price / (1 - _discount);
+            _priceBeforeDiscount.text = currencySymbol + priceBeforeDiscount.ToString("0.00");
         }
 
         public void OnPurchaseCompleted(Product product, bool silent)
