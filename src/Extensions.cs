@@ -48,11 +48,11 @@ public static class Extensions {
                 break;
 
             default:
-                var c = Convert.ToChar(97 + (numberOfThousands - 6));
+                var c = Convert.ToChar('a' + (numberOfThousands - 6));
 
                 if (c > 'z')
                 {
-                    c = Convert.ToChar(65 + (numberOfThousands - 32));
+                    c = Convert.ToChar('A' + (numberOfThousands - 32));
                     modifier = DuplicateSymbol(c, 3);
                 } else {
                     modifier = DuplicateSymbol(c, 2);
@@ -285,8 +285,7 @@ public static class Extensions {
             return 0;
         }
 
-        var casted = (int) (value * precision);
-        bigInt *= casted;
+        bigInt *= (int) (value * precision);
         return bigInt / precision;
     }
 

@@ -613,7 +613,7 @@ namespace GalaxyMerge.Behaviours
             {
                 // Heads for x = ±10 at speed 8, easing in, so the craft leaves on the side it was
                 // already on.
-                Vector2 targetPos = (new Vector2((float)OffScreenSide * 10, Body.position.y) - Body.position)
+                Vector2 targetPos = (new Vector2(OffScreenSide * 10, Body.position.y) - Body.position)
                     .normalized * 8;
                 Body.velocity = Vector2.Lerp(Body.velocity, targetPos,
                     Time.deltaTime * 2f);

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace GalaxyMerge.Controllers
 {
     /// <summary>
-    /// Singleton with no behaviour of its own in the code shown.
+    /// Parent of the hangar slots; it has no behaviour of its own.
     /// </summary>
     public class SlotController : GalaxyMerge.Utils.SingletonBehaviour<SlotController>
     {

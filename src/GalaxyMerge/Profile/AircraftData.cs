@@ -66,8 +66,7 @@ namespace GalaxyMerge.Profile
                 if(price == 0) return 1;
                 
                 price -= priceWithoutDiscount.MultiplyByFloat(discount, 1000);
-                var boosterDiscountConfigs = BoosterController.Instance.GetActiveBoosters(BoosterType.AircraftGoldDiscount);
-                foreach (var boosterConfig in boosterDiscountConfigs)
+                foreach (var boosterConfig in BoosterController.Instance.GetActiveBoosters(BoosterType.AircraftGoldDiscount))
                 {
                     price -= priceWithoutDiscount.MultiplyByFloat(boosterConfig.Value, 1000);
                 }
@@ -77,8 +76,7 @@ namespace GalaxyMerge.Profile
             }
 
             price -= priceWithoutDiscount.MultiplyByFloat(discount, 1000);
-            var boosterDiscountConfigs2 = BoosterController.Instance.GetActiveBoosters(BoosterType.AircraftGoldDiscount);
-            foreach (var boosterConfig in boosterDiscountConfigs2)
+            foreach (var boosterConfig in BoosterController.Instance.GetActiveBoosters(BoosterType.AircraftGoldDiscount))
             {
                 price -= priceWithoutDiscount.MultiplyByFloat(boosterConfig.Value, 1000);
             }

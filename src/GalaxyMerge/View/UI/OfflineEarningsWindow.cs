@@ -79,8 +79,7 @@ namespace GalaxyMerge.View.UI
             // this label changes.
             if (GlobalData.IsAnyOfferPurchased())
             {
-                var maxHours = 5;   
-                _maxHoursText.text = maxHours + "h";
+                _maxHoursText.text = "5h";
             }
 
             _maxEarningsText.text = Extensions.ToPrettyString(maxAmount, false);
@@ -108,7 +107,6 @@ namespace GalaxyMerge.View.UI
         {
             float t = 0;
             
-            var adsReady = GlobalController.Instance.AdsAreReady();
             _tapToCloseGO.SetActive(false);
             
             // Checks once per second and unlocks early, enabling the ad button, as soon as an ad
