@@ -59,7 +59,7 @@ namespace GalaxyMerge.Tests
         public void SteeredFighterFiresCombinedDamage()
         {
             var output = Start.Run("wait 4; call GamePlayWindow OnHideMergerClick; wait 1; key R; drag aircraft_1/top_down 0 1; " +
-                                   "call RateUsWindow Hide; drag aircraft_1/top_down 0 1 2.5; screen; wait 3; screen", Save("1f", "1f"));
+                                   "call RateUsWindow Hide; drag aircraft_1/top_down 0 1 2.5; screen; wait 1; screen", Save("1f", "1f"));
             var screens = output.Split("== screen");
 
             Assert.DoesNotContain("Side message", output.Remove(output.IndexOf("> call RateUs")));
@@ -67,6 +67,7 @@ namespace GalaxyMerge.Tests
             // Two fighters of DPS 10, x2 manual, x0.5 fire rate (alone: 5).
             Assert.Contains("Manual flight: aircraft_1 fires 20 a shot", output);
             Assert.Equal(2, screens[1].Split("aircraft_1/top_down").Length);
+            // Both fight again a second later (a new wave's enemies come in at x up to ±10 and draw them off screen).
             Assert.Equal(3, screens[2].Split("aircraft_1/top_down").Length);
             Assert.DoesNotContain("Exception", output);
         }

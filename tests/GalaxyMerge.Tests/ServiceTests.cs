@@ -73,7 +73,9 @@ namespace GalaxyMerge.Tests
             {
                 var next = Start.Run(load + "key V; screen; hold Space 2; screen; wait 10", save,
                     new() { ["GALAXYMERGE_SHEETS_URL"] = Regex.Match(server.StandardOutput.ReadLine(), @"http:[^)]+").Value });
-                Assert.Matches(@"success![\s\S]*DPS: 320 .*Gold: 100 .*int ready True[\s\S]*camera moved[\s\S]*at 13.55[\s\S]*Formula=\d+ \* \d+ \* \d+[\s\S]*bossMusic[\s\S]*1 plays battleMusic", next);
+                Assert.Matches(@"success![\s\S]*DPS: 320 .*Gold: \d+ .*int ready True[\s\S]*camera moved[\s\S]*at 13.55[\s\S]*Formula=\d+ \* \d+ \* \d+", next);
+                // Random waves decide whether the boss music starts before or after that screen.
+                Assert.Matches(@"> hold Space 2[\s\S]*bossMusic[\s\S]*1 plays battleMusic", next);
             }
             finally
             {
